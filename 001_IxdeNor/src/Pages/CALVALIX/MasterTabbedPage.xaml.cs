@@ -1,0 +1,76 @@
+using System;
+using System.Threading.Tasks;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using IxdeNor.Helpers.CALVALIX;
+using IxdeNor.ViewModels.CALVALIX;
+
+namespace IxdeNor.Pages.CALVALIX
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MasterTabbedPage : ContentPage
+    {
+        public MasterTabbedPage(BaseViewModel viewModel)
+        {
+            InitializeComponent();
+
+            // The page draws its own top bar with a home button and logo, so the platform
+            // navigation bar is hidden to avoid showing two bars.
+            NavigationPage.SetHasNavigationBar(this, false);
+
+
+            // The XAML bindings resolve against this view model, and each panel takes its own
+            // context from its Location, House and Rooms properties.
+            this.BindingContext = viewModel;
+
+            SetViewPositions();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+
+            // The status bar spacer height is applied again each time the page appears, not only
+            // at construction.
+            SetViewPositions();
+        }
+
+        public BaseViewModel GetViewModel()
+        {
+            // The cast throws if the binding context is set to another type; a null context
+            // returns null.
+            return (BaseViewModel)BindingContext;
+        }
+
+        public async Task<bool> ShowDisplayAlert(string _title, string _message, string _confirmText, string _cancelText)
+        {
+            bool confirm = await DisplayAlert(_title, _message, _confirmText, _cancelText);
+
+            return confirm;
+        }
+
+        public void ResetPages()
+        {
+            // This sets a fresh context on the panel instance created from the XAML, before the
+            // field is pointed at a new page.
+            pgLocationContentPage.BindingContext = new LocationViewModel();
+
+            pgLocationContentPage = new LocationContentPage();
+            pgHouseContentPage = new HouseContentPage();
+            pgRoomsContentPage = new RoomsContentPage();
+
+            pgLocationContentPage.BindingContext = new LocationViewModel();
+            pgHouseContentPage.BindingContext = new HouseViewModel();
+            pgRoomsContentPage.BindingContext = new RoomsViewModel();
+        }
+
+        private void SetViewPositions()
+        {
+            StatusBarBoxView.HeightRequest = App.DeviceDimensions.StatusBarHeight;
+        }
+
+    }
+}

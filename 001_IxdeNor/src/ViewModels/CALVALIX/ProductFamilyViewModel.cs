@@ -1,0 +1,311 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Acr.UserDialogs;
+using IxdeNor.Helpers.CALVALIX;
+using IxdeNor.Models.CALVALIX;
+using IxdeNor.Pages.CALVALIX;
+using IxdeNor.Resources.CALVALIX;
+using Xamarin.Forms;
+
+namespace IxdeNor.ViewModels.CALVALIX
+{
+	public class ProductFamilyViewModel : BaseViewModel
+	{
+		private string previousFilterPositionString = "h";
+
+		private string previousRadiatorPositionString = "w";
+
+		/// <summary>
+		/// Position filter codes are "h" or "v"; type codes are "w", "e" or "m". Any other position
+		/// counts as vertical, and any other type counts as mixed.
+		/// </summary>
+		public ProductFamilyViewModel(RoomData _room, Models.CALVALIX.Collection _selectedCollection, string _heatRequirementText, string _filterPositionString, string _filterRadiatorTypeString)
+		{
+			room = _room;
+			heatRequirementText = _heatRequirementText;
+			filterPositionString = _filterPositionString;
+			filterRadiatorString = _filterRadiatorTypeString;
+			// The previous filters start equal to the current ones, so a failed first fetch
+			// restores the same selection.
+			previousFilterPositionString = _filterPositionString;
+			previousRadiatorPositionString = _filterRadiatorTypeString;
+			Collection = _selectedCollection;
+			roomTypeName = _selectedCollection.Name;
+			tappedBack = new Command(new Action(OnTappedBack));
+			int selectedIndex = 0;
+			int selectedIndex2 = 0;
+			string selectedString = "h";
+			string selectedString2 = "w";
+			if (filterPositionString.Equals("h"))
+			{
+				selectedIndex = 0;
+				selectedString = CALVALIXResources.Horizontal;
+			}
+			else
+			{
+				selectedIndex = 1;
+				selectedString = CALVALIXResources.Vertical;
+			}
+			if (filterRadiatorString.Equals("w"))
+			{
+				selectedIndex2 = 0;
+				selectedString2 = CALVALIXResources.Water;
+			}
+			else if (filterRadiatorString.Equals("e"))
+			{
+				selectedIndex2 = 1;
+				selectedString2 = CALVALIXResources.Electricity;
+			}
+			else
+			{
+				selectedIndex2 = 2;
+				selectedString2 = CALVALIXResources.Mixed;
+			}
+			filterPosition = new CheckboxViewModel(CALVALIXResources.Position, new List<KeyValueModel>
+			{
+				new KeyValueModel
+				{
+					Key = 1,
+					Value = CALVALIXResources.Horizontal
+				},
+				new KeyValueModel
+				{
+					Key = 2,
+					Value = CALVALIXResources.Vertical
+				}
+			}, null, selectedIndex, new KeyValueModel
+			{
+				Key = selectedIndex,
+				Value = selectedString
+			}, new CheckboxViewModel.CheckBoxSelectionChangedHandler(CheckBoxSelectionDidChange));
+			filterRadiatorType = new CheckboxViewModel(CALVALIXResources.RadiatorType, new List<KeyValueModel>
+			{
+				new KeyValueModel
+				{
+					Key = 1,
+					Value = CALVALIXResources.Water
+				},
+				new KeyValueModel
+				{
+					Key = 2,
+					Value = CALVALIXResources.Electricity
+				},
+				new KeyValueModel
+				{
+					Key = 3,
+					Value = CALVALIXResources.Mixed
+				}
+			}, null, selectedIndex2, new KeyValueModel
+			{
+				Key = selectedIndex2,
+				Value = selectedString2
+			}, new CheckboxViewModel.CheckBoxSelectionChangedHandler(CheckBoxSelectionDidChange));
+			FetchProductFamilies();
+		}
+
+		private void CheckBoxSelectionDidChange(KeyValueModel keyValueModel)
+		{
+			if (keyValueModel != null)
+			{
+				// The last working filters are saved before they change, so a failed fetch can put
+				// the checkboxes back.
+				previousFilterPositionString = filterPositionString;
+				previousRadiatorPositionString = filterRadiatorString;
+				// Options are matched by their localized label, so both checkbox groups share this
+				// one handler.
+				if (keyValueModel.Value.Equals(CALVALIXResources.Horizontal))
+				{
+					filterPositionString = "h";
+				}
+				else if (keyValueModel.Value.Equals(CALVALIXResources.Vertical))
+				{
+					filterPositionString = "v";
+				}
+				else if (keyValueModel.Value.Equals(CALVALIXResources.Water))
+				{
+					filterRadiatorString = "w";
+				}
+				else if (keyValueModel.Value.Equals(CALVALIXResources.Electricity))
+				{
+					filterRadiatorString = "e";
+				}
+				else if (keyValueModel.Value.Equals(CALVALIXResources.Mixed))
+				{
+					filterRadiatorString = "m";
+				}
+				FetchProductFamilies();
+			}
+		}
+
+		/// <summary>
+		/// Shows a loading dialog while the product families for the current collection and filters
+		/// are fetched; a null result counts as a failure.
+		/// </summary>
+		private async void FetchProductFamilies()
+		{
+			UserDialogs.Instance.ShowLoading(CALVALIXResources.ConnectingToServer, null);
+			List<Models.CALVALIX.ProductFamily> list = await App.Current.CALVALIXApiService.GetProductFamilies(Collection.Id, filterPositionString, filterRadiatorString);
+			UserDialogs.Instance.HideLoading();
+			if (list == null)
+			{
+				await App.Current.MainPage.DisplayAlert(CALVALIXResources.ConnectingToServerFailedTitle, CALVALIXResources.ConnectingToServerFailedMessage, null, CALVALIXResources.OK);
+				// If nothing has ever loaded, the screen is closed. The update callback is cleared
+				// first so the closed page is not refreshed.
+				if (!haveResults)
+				{
+					OnUpdateProductFamilies = null;
+					App.Current.CALVALIXNavigation.PopAsync(true);
+					return;
+				}
+				// After an earlier success, the checkboxes are set back to the last working
+				// filters and the old product families stay listed.
+				if (previousFilterPositionString.Equals("h"))
+				{
+					filterPosition.SetSelectedIndex(0);
+				}
+				else
+				{
+					filterPosition.SetSelectedIndex(1);
+				}
+				if (previousRadiatorPositionString.Equals("w"))
+				{
+					filterRadiatorType.SetSelectedIndex(0);
+				}
+				else if (previousRadiatorPositionString.Equals("e"))
+				{
+					filterRadiatorType.SetSelectedIndex(1);
+				}
+				else
+				{
+					filterRadiatorType.SetSelectedIndex(2);
+				}
+			}
+			// From here on, a failed fetch keeps the screen open.
+			haveResults = true;
+			if (list != null)
+			{
+				AvailableProductFamilies = list;
+			}
+			Action onUpdateProductFamilies = OnUpdateProductFamilies;
+			if (onUpdateProductFamilies == null)
+			{
+				return;
+			}
+			onUpdateProductFamilies();
+		}
+
+		public ICommand TappedBack
+		{
+			get
+			{
+				return tappedBack;
+			}
+		}
+
+		private async void OnTappedBack()
+		{
+			await SaveAndPop(false);
+		}
+
+		public CheckboxViewModel FilterPosition
+		{
+			get
+			{
+				return filterPosition;
+			}
+		}
+
+		public CheckboxViewModel FilterRadiatorType
+		{
+			get
+			{
+				return filterRadiatorType;
+			}
+		}
+
+		public async Task<bool> SaveAndPop(bool backButtonPressed = false)
+		{
+			App.Current.CALVALIXNavigation.PopAsync(true);
+			return true;
+		}
+
+		public string BackButton
+		{
+			get
+			{
+				return Images.LeftArrow;
+			}
+		}
+
+		public string TitleText
+		{
+			get
+			{
+				return CALVALIXResources.SelectAProductFamily;
+			}
+		}
+
+		public string HeaderDescription
+		{
+			get
+			{
+				return string.Format(CALVALIXResources.CollectionsDescription, roomTypeName);
+			}
+		}
+
+		public string SaveText
+		{
+			get
+			{
+				return CALVALIXResources.AddCollections;
+			}
+		}
+
+		private void SetRoomTypeName()
+		{
+		}
+
+		/// <summary>
+		/// Opens the dimensions screen for the chosen family. It always returns true.
+		/// </summary>
+		public bool DidSelectProductFamily(Models.CALVALIX.ProductFamily productFamily)
+		{
+			DimensionsViewModel dimensionsViewModel = new DimensionsViewModel(Collection, heatRequirementText, productFamily, room);
+			DimensionsPage page = new DimensionsPage
+			{
+				BindingContext = dimensionsViewModel
+			};
+			App.Current.CALVALIXNavigation.PushAsync(page, true);
+			return true;
+		}
+
+		public event Action OnUpdateProductFamilies;
+
+		private ICommand tappedBack;
+
+		private string roomTypeName;
+
+		public List<Models.CALVALIX.ProductFamily> AvailableProductFamilies;
+
+		public ProductFamilyResponse PFResponseData;
+
+		public Models.CALVALIX.Collection Collection;
+
+		private bool haveResults;
+
+		public RoomData room;
+
+		private string heatRequirementText;
+
+		private CheckboxViewModel filterPosition;
+
+		private CheckboxViewModel filterRadiatorType;
+
+		private string filterPositionString = "h";
+
+		private string filterRadiatorString = "w";
+	}
+}

@@ -12,6 +12,8 @@ using Xamarin.Forms.Platform.Android.AppCompat;
 using static Android.Animation.Animator;
 using FrameRenderer = Xamarin.Forms.Platform.Android.AppCompat.FrameRenderer;
 
+[assembly: ExportRenderer(typeof(Card), typeof(IxdeNor.Droid.CustomRenderers.CardRenderer))]
+
 namespace IxdeNor.Droid.CustomRenderers
 {
     /// <summary>

@@ -3,6 +3,8 @@ using Android.Graphics;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(IxdeNor.Views.CALVALIX.InvisiblePicker), typeof(IxdeNor.Droid.CustomRenderers.CALVALIX.InvisiblePickerRenderer))]
+
 namespace IxdeNor.Droid.CustomRenderers.CALVALIX
 {
     /// <summary>

@@ -13,6 +13,7 @@ using IxdeNor.Pages;
 using IxdeNor.Resources;
 using IxdeNor.Services;
 using IxdeNor.Pages.Collections;
+using CollectionsPage = IxdeNor.Pages.Collections.CollectionsPage;
 
 using AppResources = IxdeNor.Resources.AppResources;
 using CALVALIXResources = IxdeNor.Resources.CALVALIX.CALVALIXResources;

@@ -18,9 +18,9 @@ namespace IxdeNor.Pages
         {
             InitializeComponent();
 
-            WebsiteLabel.IsVisible = !String.IsNullOrWhiteSpace(Resources.AppResources.ContactWebsite);
-            EmailLabel.IsVisible = !String.IsNullOrWhiteSpace(Resources.AppResources.ContactEmail);
-            PhoneLabel.IsVisible = !String.IsNullOrWhiteSpace(Resources.AppResources.ContactPhone);
+            WebsiteLabel.IsVisible = !String.IsNullOrWhiteSpace(IxdeNor.Resources.AppResources.ContactWebsite);
+            EmailLabel.IsVisible = !String.IsNullOrWhiteSpace(IxdeNor.Resources.AppResources.ContactEmail);
+            PhoneLabel.IsVisible = !String.IsNullOrWhiteSpace(IxdeNor.Resources.AppResources.ContactPhone);
 
             // Sized once here and again on every appearance, so the header follows any change in
             // screen width.
@@ -38,7 +38,7 @@ namespace IxdeNor.Pages
 
         void OnWebsiteTapped(object sender, EventArgs e)
         {
-            Browser.OpenAsync("https://" + Resources.AppResources.ContactWebsite);
+            Browser.OpenAsync("https://" + IxdeNor.Resources.AppResources.ContactWebsite);
 
             Analytics.Instance.LogContact("website");
         }
@@ -49,7 +49,7 @@ namespace IxdeNor.Pages
             {
                 // The launch is not awaited, so the catch only sees errors thrown before the call
                 // returns, and the tap is logged either way.
-                Launcher.OpenAsync("mailto:" + Resources.AppResources.ContactEmail);
+                Launcher.OpenAsync("mailto:" + IxdeNor.Resources.AppResources.ContactEmail);
 
                 Analytics.Instance.LogContact("email");
             }
@@ -64,7 +64,7 @@ namespace IxdeNor.Pages
         {
             try
             {
-                Launcher.OpenAsync("tel:" + Resources.AppResources.ContactPhone);
+                Launcher.OpenAsync("tel:" + IxdeNor.Resources.AppResources.ContactPhone);
 
                 Analytics.Instance.LogContact("phone");
             }

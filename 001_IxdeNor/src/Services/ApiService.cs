@@ -24,7 +24,7 @@ namespace IxdeNor.Services
         {
             httpClient = new HttpClient
             {
-                BaseAddress = new Uri("https://zenmerex.eu"),
+                BaseAddress = new Uri(Helpers.WebsiteUrls.BaseUrl),
                 Timeout = TimeSpan.FromSeconds(10),
             };
 
@@ -54,7 +54,7 @@ namespace IxdeNor.Services
             // Every request URL is rebuilt on the site's own base, with the current site language
             // path and "/eua" prefixed. Only path, user name, password and query are taken from
             // the caller, so its scheme, host and port are dropped.
-            UriBuilder uriBuilder = new UriBuilder($"https://zenmerex.eu/{App.Current.Language.SiteLanguagePath}/eua");
+            UriBuilder uriBuilder = new UriBuilder($"{Helpers.WebsiteUrls.BaseUrl}/{App.Current.Language.SiteLanguagePath}/eua");
             // Paths are appended as given. "/manuals" under language path "en" gives
             // "/en/eua/manuals".
             uriBuilder.Path += urlParts.Path;
@@ -80,7 +80,7 @@ namespace IxdeNor.Services
                     return new ApiResponse<ResponseType>(
                         await response.Content.ReadAsStringAsync(),
                         response.StatusCode,
-                        response.IsSuccessStatusCode ? ResponseStatus.SUCCESS: ResponseStatus.FATAL
+                        response.IsSuccessStatusCode ? ResponseStatus.OK: ResponseStatus.FATAL
                     );
                 }
             }           

@@ -87,7 +87,7 @@ namespace IxdeNor.Pages.CALVALIX
 
                             CollectionCell cell = new CollectionCell();
 
-                            CollectionCellViewModel cellViewModel = new CollectionCellViewModel(collection: firstCollection, isFirst: true, selectHandler: viewModel.DidSelectCollection);
+                            CollectionCellViewModel cellViewModel = new CollectionCellViewModel(_collection: firstCollection, _isLeft: true, _onSelectedCollection: viewModel.DidSelectCollection);
                             cell.BindingContext = cellViewModel;
 
                             layout.Children.Add(cell);
@@ -106,12 +106,12 @@ namespace IxdeNor.Pages.CALVALIX
 
                             CollectionCell cell1 = new CollectionCell();
 
-                            CollectionCellViewModel cellViewModel1 = new CollectionCellViewModel(collection: firstCollection, isFirst: true, selectHandler: viewModel.DidSelectCollection);
+                            CollectionCellViewModel cellViewModel1 = new CollectionCellViewModel(_collection: firstCollection, _isLeft: true, _onSelectedCollection: viewModel.DidSelectCollection);
                             cell1.BindingContext = cellViewModel1;
 
                             CollectionCell cell2 = new CollectionCell();
 
-                            CollectionCellViewModel cellViewModel2 = new CollectionCellViewModel(collection: secondCollection, isFirst: false, selectHandler: viewModel.DidSelectCollection);
+                            CollectionCellViewModel cellViewModel2 = new CollectionCellViewModel(_collection: secondCollection, _isLeft: false, _onSelectedCollection: viewModel.DidSelectCollection);
                             cell2.BindingContext = cellViewModel2;
 
                             StackLayout layout1 = new StackLayout

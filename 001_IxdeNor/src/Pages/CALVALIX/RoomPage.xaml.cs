@@ -3,6 +3,7 @@ using Xamarin.Forms.Xaml;
 using IxdeNor.ViewModels.CALVALIX;
 using IxdeNor.Views.CALVALIX;
 using IxdeNor.Helpers.CALVALIX;
+using EntryCell = IxdeNor.Views.CALVALIX.EntryCell;
 
 namespace IxdeNor.Pages.CALVALIX
 {

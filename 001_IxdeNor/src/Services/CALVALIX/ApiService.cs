@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using IxdeNor.Helpers;
 using IxdeNor.Helpers.CALVALIX;
 using IxdeNor.Models.CALVALIX;
+using Settings = IxdeNor.Helpers.CALVALIX.Settings;
 
 namespace IxdeNor.Services.CALVALIX
 {
@@ -382,7 +383,7 @@ namespace IxdeNor.Services.CALVALIX
                 new KeyValuePair<string, string>("insulation", building.Insulation.ToString()),
                 new KeyValuePair<string, string>("ins_wall_thickness", building.InsulationWallThickness.ToString()),
                 new KeyValuePair<string, string>("ins_wall_lambda", DataService.ConvertFloatToString(building.InsulationWallLambda)),
-                new KeyValuePair<string, string>("ins_vbg_thickness", building.InsulationVBKThickness.ToString()),
+                new KeyValuePair<string, string>("ins_vbg_thickness", building.InsulationVBGThickness.ToString()),
                 new KeyValuePair<string, string>("ins_vbg_lambda", DataService.ConvertFloatToString(building.InsulationVBGLambda)),
                 new KeyValuePair<string, string>("ins_vbk_thickness", building.InsulationVBKThickness.ToString()),
                 new KeyValuePair<string, string>("ins_vbk_lambda", DataService.ConvertFloatToString(building.InsulationVBKLambda)),

@@ -6,6 +6,7 @@ using System.Net.Http.Headers;
 using Newtonsoft.Json;
 using IxdeNor.Helpers.CALVALIX;
 using IxdeNor.Models.CALVALIX;
+using Region = IxdeNor.Models.CALVALIX.Region;
 using Xamarin.Forms;
 
 namespace IxdeNor.Services.CALVALIX

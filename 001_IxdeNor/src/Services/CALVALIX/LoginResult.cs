@@ -1,6 +1,3 @@
-using IxdeNor.Models.AccountModule;
-using IxdeNor.Services.Utils;
-
 namespace IxdeNor.Services.CALVALIX
 {
     public enum LoginResult

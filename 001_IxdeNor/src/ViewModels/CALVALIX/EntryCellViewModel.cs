@@ -1,5 +1,4 @@
 using System;
-using IxdeNor.Model.CALVALIX;
 using Xamarin.Forms;
 
 namespace IxdeNor.ViewModels.CALVALIX

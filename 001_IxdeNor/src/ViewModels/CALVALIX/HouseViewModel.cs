@@ -18,7 +18,7 @@ namespace IxdeNor.ViewModels.CALVALIX
         //Indicates if some data has been changed and the data should be reasked to the server
         bool haveNotSavedChange = false;
         int EntryFieldWithNoValue = -1;
-        ValidationResult lastValidationResult = ValidationResult.ValidationPassed;
+        ValidationResult lastValidationResult = ValidationResult.None;
         BuildingData buildingData;
 
         //EntryCells

@@ -4,6 +4,7 @@ using IxdeNor.Resources.CALVALIX;
 using System.Windows.Input;
 using Xamarin.Forms;
 using IxdeNor.Helpers.CALVALIX;
+using Region = IxdeNor.Models.CALVALIX.Region;
 using IxdeNor.Pages.CALVALIX;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,6 +5,8 @@ using IxdeNor.Helpers.CALVALIX;
 using IxdeNor.Models.CALVALIX;
 using IxdeNor.Pages.CALVALIX;
 using Xamarin.Forms;
+using Settings = IxdeNor.Helpers.CALVALIX.Settings;
+using Images = IxdeNor.Helpers.CALVALIX.Images;
 
 namespace IxdeNor.ViewModels.CALVALIX
 {

@@ -3,8 +3,6 @@ using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using IxdeNor.Services.OBMEDEX;
-
 namespace IxdeNor.Views.CALVALIX
 {
 

@@ -1,0 +1,12 @@
+using IxdeNor.Controls;
+
+namespace IxdeNor.Pages.Collections
+{
+    // PLACEHOLDER: written by the pages' own work; only declared so that the project compiles.
+    public class CollectionsPage : CustomContentPage
+    {
+        public CollectionsPage()
+        {
+        }
+    }
+}

@@ -13,8 +13,8 @@ namespace IxdeNor.StandInServer
 {
     public class Calvalix
     {
-        public const string ApiUser = "configurator-app@ixdenor.example";
-        public const string ApiPassword = "stand-in-7Hq2-pass";
+        public const string ApiUser = "app@calvalix.zenmerex.com";
+        public const string ApiPassword = "calvalix-mobile-app";
         private const int ServiceUserId = 1;
         private static readonly TimeSpan TokenLifetime = TimeSpan.FromHours(8);
 

@@ -32,7 +32,7 @@ namespace IxdeNor.Tests.Server
 
         public async Task Login()
         {
-            Token = (string)(await Ok("POST", "login", ("email", Calvalix.ApiUser), ("password", Calvalix.ApiPassword), ("language", "en")))["token"];
+            Token = (string)(await Ok("POST", "login", ("email", StandInServer.Calvalix.ApiUser), ("password", StandInServer.Calvalix.ApiPassword), ("language", "en")))["token"];
         }
 
         public async Task DisposeAsync()

@@ -23,8 +23,8 @@ namespace IxdeNor.Helpers.CALVALIX {
         /// <summary>
         /// The app's service account, sent with every login.
         /// </summary>
-        public static readonly string ApiUser = "app@calvalix.zenmerex.com";
-        public static readonly string ApiPassword = "calvalix-mobile-app";
+        public static readonly string ApiUser = "configurator-app@ixdenor.example";
+        public static readonly string ApiPassword = "stand-in-7Hq2-pass";
 
         // Paths relative to ApiUrl. {0} is the configuration id, {1} and {2} the ids named beside
         // each path. RoomPutPath and RoomDeleteDestroyPath end in "/" because the room id is
@@ -33,7 +33,7 @@ namespace IxdeNor.Helpers.CALVALIX {
         public static readonly string MetaGetPath = "meta";
         public static readonly string CreateConfigurationsPath = "configurations";
         public static readonly string GetConfigurationsPath = "configurations";
-        public static readonly string GetConfigurationWithCode = "configurations/code";
+        public static readonly string GetConfigurationWithCode = "configurations/by-code";
         public static readonly string PostConfiguratiobDuplicate = "configurations/duplicate";
         public static readonly string LocationPostPath = "configurations/{0}/location";
         public static readonly string BuildingPostLocation = "configurations/{0}/building";

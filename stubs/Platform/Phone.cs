@@ -99,6 +99,8 @@ namespace IxdeNor.Platform
             DependencyService.RegisterSingleton<ICalvalixApp>(new DeviceCalvalixApp(this));
             DependencyService.RegisterSingleton<FileSystem>(new DeviceFileSystem(this));
             DependencyService.RegisterSingleton<FileViewer>(new DeviceFileViewer(this));
+            // TODO-join: DependencyService.RegisterSingleton<Analytics>(new DeviceAnalytics(this));
+            // TODO-join: DependencyService.RegisterSingleton<Localization>(new DeviceLocalization(this));
             // TODO-join: IxdeNor.App.DeviceDimensions = Dimensions;
             System.Type.GetType("IxdeNor.App, IxdeNor")?.GetField("DeviceDimensions")?.SetValue(null, Dimensions);
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (_, alert) => dialogs.Add(alert));

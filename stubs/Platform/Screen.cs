@@ -269,6 +269,32 @@ namespace IxdeNor.Platform
             var own = tap != null ? Add("tap", element, fold, tap) : fold;
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
                 Walk(child, own, childBlocked);
+            if (tap != null && own.Texts.Count == 0 && own.Images.Count == 0 && element is View target && target.Parent is Grid grid)
+            {
+                // A bare tap target laid over other views (a row's or an icon's overlay) is named
+                // by what lies under it in its grid.
+                foreach (var under in grid.Children.Where(c => c != target && c.IsVisible && Within(c, target)))
+                    Describe(under, own);
+            }
+        }
+
+        static bool Within(View view, View area)
+        {
+            return Grid.GetRow(view) >= Grid.GetRow(area) && Grid.GetRow(view) + Grid.GetRowSpan(view) <= Grid.GetRow(area) + Grid.GetRowSpan(area)
+                && Grid.GetColumn(view) >= Grid.GetColumn(area) && Grid.GetColumn(view) + Grid.GetColumnSpan(view) <= Grid.GetColumn(area) + Grid.GetColumnSpan(area);
+        }
+
+        static void Describe(Element element, ScreenItem item)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                return;
+            if (element is Label label)
+                AddText(item, LabelText(label));
+            else if (element is Image image)
+                AddImage(item, image.Source);
+            else
+                foreach (var child in ((IElementController)element).LogicalChildren)
+                    Describe(child, item);
         }
 
         void WalkList(ListView list, ScreenItem fold, bool blocked)

@@ -74,6 +74,10 @@ namespace IxdeNor.Tests.Platform
                     }),
                 };
                 list.ItemTapped += (s, e) => events.Add("row " + e.Item + " selected " + list.SelectedItem);
+                var overlay = new BoxView();
+                overlay.GestureRecognizers.Add(new TapGestureRecognizer());
+                ((TapGestureRecognizer)overlay.GestureRecognizers[0]).Tapped += (s, e) => events.Add("country");
+                var row = new Grid { Children = { new Label { Text = "Country" }, overlay } };
                 var crash = new Button { Text = "Crash" };
                 crash.Clicked += async (s, e) =>
                 {
@@ -81,11 +85,12 @@ namespace IxdeNor.Tests.Platform
                     throw new InvalidOperationException("boom");
                 };
                 return Page("Home", new Label { Text = "Hello" }, new Label { Text = "Hidden", IsVisible = false }, entry, picker, save,
-                    new Button { Text = "Off", IsEnabled = false }, status, card, list, crash);
+                    new Button { Text = "Off", IsEnabled = false }, status, card, list, row, crash);
             });
 
             Assert.Equal("== Home ==\n  1. Hello\n  2. [entry] Name: \"\"\n  3. [picker] Colour: -\n       0 red | 1 green\n  4. [button] Save\n"
-                + "  5. [button] Off (disabled)\n  6. idle\n  7. [tap] Card | Sub\n  8. [row] one\n  9. [row] two\n 10. [button] Crash\n", phone.Screen());
+                + "  5. [button] Off (disabled)\n  6. idle\n  7. [tap] Card | Sub\n  8. [row] one\n  9. [row] two\n 10. Country\n 11. [tap] Country\n"
+                + " 12. [button] Crash\n", phone.Screen());
 
             phone.Type("Name", "Bob");
             phone.Pick("Colour", "green");
@@ -93,7 +98,8 @@ namespace IxdeNor.Tests.Platform
             phone.WaitFor("saved Bob green on main True");
             phone.Tap("Sub");
             phone.Tap("two");
-            Assert.Equal(new[] { "appearing Home", "card x", "row two selected two" }, events);
+            phone.Tap("Country");
+            Assert.Equal(new[] { "appearing Home", "card x", "row two selected two", "country" }, events);
             Assert.Contains("is disabled", Assert.Throws<InvalidOperationException>(() => phone.Tap("Off")).Message);
             Assert.Contains("crashed: boom", Assert.Throws<InvalidOperationException>(() => phone.Tap("Crash")).Message);
         }

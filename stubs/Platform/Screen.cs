@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
+using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 
@@ -123,6 +124,8 @@ namespace IxdeNor.Platform
                     p == model.Tabs.CurrentPage ? $"{i + 1} *{p.Title}*" : $"{i + 1} {p.Title}")) + "\n");
             new Walker(model.Items).Walk(model.Leaf, null, false);
             model.Items.RemoveAll(i => i.Kind == "row" && i.Texts.Count == 0 && i.Images.Count == 0 && i.HasChildItems);
+            if (model.Top is PopupPage popup)
+                model.Items.Add(new ScreenItem { Kind = "tap", Element = popup, Tap = () => popup.SendBackgroundClick(), Texts = { "outside the popup" } });
             for (var i = 0; i < model.Items.Count; i++)
             {
                 model.Items[i].Number = i + 1;

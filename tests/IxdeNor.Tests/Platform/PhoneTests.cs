@@ -142,17 +142,19 @@ namespace IxdeNor.Tests.Platform
         }
 
         [Fact]
-        public void PopupIsOnTopOfThePageAndBackClosesIt()
+        public void PopupIsOnTopOfThePageAndBackOrATapOutsideClosesIt()
         {
             Start(() => Page("Home", new Label { Text = "below" }));
             var popup = new PopupPage { Content = new Label { Text = "over" } };
             popup.Disappearing += (s, e) => events.Add("popup closed");
             phone.Run(() => PopupNavigation.Instance.PushAsync(popup));
 
-            Assert.Equal("== PopupPage (popup) ==\n  1. over\n", phone.Screen());
+            Assert.Equal("== PopupPage (popup) ==\n  1. over\n  2. [tap] outside the popup\n", phone.Screen());
             phone.Back();
             Assert.Equal("== Home ==\n  1. below\n", phone.Screen());
-            Assert.Equal(new[] { "appearing Home", "popup closed" }, events);
+            phone.Run(() => PopupNavigation.Instance.PushAsync(popup));
+            phone.Tap("outside the popup");
+            Assert.Equal(new[] { "appearing Home", "popup closed", "popup closed" }, events);
         }
     }
 }

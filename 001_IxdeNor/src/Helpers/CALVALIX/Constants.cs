@@ -11,14 +11,15 @@ namespace IxdeNor.Helpers.CALVALIX {
         /// <summary>
         /// Base address of the configurator API. The setting CALVALIX_API_URL replaces it (for
         /// example to point the app at a local server). It always ends in "/", because the paths
-        /// below are relative to it.
+        /// below are relative to it. The setting is read on each use, so an app created after it
+        /// changes (a test's own server) uses the new address.
         /// </summary>
-        public static readonly string ApiUrl = WithTrailingSlash(Environment.GetEnvironmentVariable("CALVALIX_API_URL") ?? "https://calvalix.zenmerex.com/api/");
+        public static string ApiUrl => WithTrailingSlash(Environment.GetEnvironmentVariable("CALVALIX_API_URL") ?? "https://calvalix.zenmerex.com/api/");
 
         /// <summary>
         /// Base address of the dealer client, on the same server as ApiUrl.
         /// </summary>
-        public static readonly string GetDealers = ApiUrl + "dealers/";
+        public static string GetDealers => ApiUrl + "dealers/";
 
         /// <summary>
         /// The app's service account, sent with every login.

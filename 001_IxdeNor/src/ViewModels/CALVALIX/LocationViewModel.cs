@@ -80,6 +80,9 @@ namespace IxdeNor.ViewModels.CALVALIX
             // Runs the country change once so the region cell's visibility, title and placeholder
             // match the preselected country.
             CountryPickerChanged(indexOfSelectedCountry);
+            // The country change clears the region, so a saved one is picked again.
+            if (countriesAndCities.Item6 >= 0 && countriesAndCities.Item5.Count > 0)
+                RegionPickerChanged(countriesAndCities.Item5[countriesAndCities.Item6]);
 
         }
 

@@ -20,6 +20,7 @@ namespace IxdeNor.Tests.CalvalixJobs
         /// <summary>The open alert's title and message (null when none is open), closed with OK.</summary>
         string TakeAlert()
         {
+            phone.WaitIdle();
             var screen = phone.Screen();
             int at = screen.IndexOf("-- alert: ", StringComparison.Ordinal);
             if (at < 0)

@@ -148,6 +148,9 @@ namespace IxdeNor.ViewModels.CALVALIX
         async void FetchOptions(bool isEditMode = false)
         {
             UserDialogs.Instance.ShowLoading(CALVALIXResources.ConnectingToServer);
+            // The page subscribes to OnUpdateOptions after the constructor returns, so the fetch
+            // goes on after that, even when its answer would come back at once.
+            await Task.Yield();
 
             var productFamId = isEditMode == true ? productFamilyId : productFamily.Id;
             OptionsResponse options = await App.Current.CALVALIXApiService.GetOptions(productFamId);

@@ -98,11 +98,10 @@ namespace IxdeNor.Services
 
         public async Task<ApiResponse<List<RadiatorCollectionBasics>>> GetRadiatorCollections(RadiatorCollectionCategory category, CancellationToken cancellationToken)
         {
-            // A relative string given to UriBuilder is treated as a host-based URI. Only its path
-            // and query survive GetRequestMessage.
-            UriBuilder uriBuilder = new UriBuilder("/radiator-collections")
+            // Only its path and query survive GetRequestMessage.
+            UriBuilder uriBuilder = new UriBuilder
             {
-                Port = -1,
+                Path = "/radiator-collections",
             };
 
             if (category != null)

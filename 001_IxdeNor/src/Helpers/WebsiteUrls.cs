@@ -31,6 +31,30 @@ namespace IxdeNor.Helpers
         }
 
         /// <summary>
+        /// The four inspiration pages of the website (InspirationPage): brochures, videos, photos
+        /// and colours.
+        /// </summary>
+        public static string GetInspirationPdfUrl()
+        {
+            return GetLanguageUrl() + "/inspiration/brochures";
+        }
+
+        public static string GetInspirationVideosUrl()
+        {
+            return GetLanguageUrl() + "/inspiration/videos";
+        }
+
+        public static string GetInspirationPhotosUrl()
+        {
+            return GetLanguageUrl() + "/inspiration/photos";
+        }
+
+        public static string GetInspirationColorsUrl()
+        {
+            return GetLanguageUrl() + "/inspiration/colours";
+        }
+
+        /// <summary>
         /// Settings.Language is the app's language: App.SetLanguage saves every change there
         /// before any page is shown.
         /// </summary>

@@ -123,6 +123,7 @@ namespace IxdeNor.Pages.Manuals
             // Offline, or after a failed answer, the list stored last stands in.
             collections = await database.Table<RadiatorCollection>().OrderBy(c => c.Name).ToListAsync();
 
+            // The pickers show once there is a list to pick from.
             PickersStackLayout.IsVisible = collections.Count > 0;
             ErrorStackLayout.IsVisible = collections.Count == 0;
             OverlayContent = null;

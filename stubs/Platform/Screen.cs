@@ -69,6 +69,9 @@ namespace IxdeNor.Platform
                     line.Append($"[{Kind}] {Caption}");
                     break;
             }
+            // The images of a line that has texts too: a choice is often shown only by its icon.
+            if (Texts.Count > 0 && Images.Count > 0)
+                line.Append(" {" + string.Join(", ", Images) + "}");
             if (!Enabled)
                 line.Append(" (disabled)");
             return line.ToString();

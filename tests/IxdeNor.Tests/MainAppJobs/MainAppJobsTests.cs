@@ -98,7 +98,7 @@ namespace IxdeNor.Tests.MainAppJobs
 
             var settings = phone.Screen();
             Assert.Contains("3 *Settings*", settings);
-            Assert.Contains($"[tap] {AppResources.SettingsCountryTitle} | {country}\n", settings);
+            Assert.Contains($"[tap] {AppResources.SettingsCountryTitle} | {country} {{{IxdeNor.Helpers.Images.IconArrowForward}}}\n", settings);
         }
 
         [Fact]
@@ -168,7 +168,7 @@ namespace IxdeNor.Tests.MainAppJobs
             Assert.Empty(PopupNavigation.Instance.PopupStack);
 
             phone.Tap(AppResources.SettingsCountryTitle);
-            Assert.Contains("[tap] Danmark\n", phone.WaitFor(AppResources.SettingsCountryPickerTitle));
+            Assert.Contains("[tap] Danmark {flag_dk}\n", phone.WaitFor(AppResources.SettingsCountryPickerTitle));
             phone.Tap("Deutschland");
 
             Assert.Empty(PopupNavigation.Instance.PopupStack);
@@ -182,7 +182,7 @@ namespace IxdeNor.Tests.MainAppJobs
             Assert.Contains("[tap] flag_de\n", home);
             Assert.Contains("[tap] " + AppResources.AppCalvalixTitle.ToUpper(), home);
             phone.Tab(AppResources.PageSettingsTitle);
-            Assert.Contains("| Deutschland\n", phone.Screen());
+            Assert.Contains("| Deutschland {icon_arrow_forward.png}\n", phone.Screen());
         }
 
         static string CALVALIXResourcesCulture() => IxdeNor.Resources.CALVALIX.CALVALIXResources.Culture.Name;

@@ -3,11 +3,13 @@
 // their codes, location, building, rooms with their heat demand, collections, product families,
 // articles, colours, connections, radiators with accessories, and sharing. Every answer is the
 // envelope {"status": "ok"|"error", "result": ...}; bodies are form-encoded with "." decimals
-// (the duplicate call sends JSON). State is kept in memory; the catalogue is catalogue.json.
+// (the duplicate call sends JSON). State is kept in memory, and in a state file when one is named
+// (IXDENOR_SERVER_STATE); the catalogue is catalogue.json. Each share e-mail is printed.
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.Json.Serialization;
 
 namespace IxdeNor.StandInServer
 {
@@ -18,20 +20,53 @@ namespace IxdeNor.StandInServer
         private const int ServiceUserId = 1;
         private static readonly TimeSpan TokenLifetime = TimeSpan.FromHours(8);
 
+        private static readonly JsonSerializerOptions StateJson = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
+
         private readonly CalvalixCatalogue catalogue;
+        private readonly string stateFile;
         // One lock for all state: tokens, configurations and shares.
         private readonly object gate = new object();
-        private readonly Dictionary<string, DateTime> tokens = new Dictionary<string, DateTime>();
-        private readonly Dictionary<int, Configuration> configurations = new Dictionary<int, Configuration>();
-        private readonly List<object> shares = new List<object>();
-        private int nextConfigurationId = 1001;
-        private int nextRoomId = 1;
-        private int nextRadiatorId = 1;
-        private int nextAccessoryId = 1;
+        private State state = new State();
+        private Dictionary<string, DateTime> tokens => state.Tokens;
+        private Dictionary<int, Configuration> configurations => state.Configurations;
+        private List<object> shares => state.Shares;
 
-        public Calvalix(CalvalixCatalogue catalogue)
+        /// <summary>
+        /// stateFile: where the state is kept across restarts (read here, written after each
+        /// change); null keeps it in memory only.
+        /// </summary>
+        public Calvalix(CalvalixCatalogue catalogue, string stateFile = null)
         {
             this.catalogue = catalogue;
+            this.stateFile = stateFile;
+            if (!string.IsNullOrEmpty(stateFile) && File.Exists(stateFile))
+            {
+                state = JsonSerializer.Deserialize<State>(File.ReadAllText(stateFile), StateJson);
+                foreach (var radiator in configurations.Values.SelectMany(c => c.Rooms).SelectMany(r => r.Radiators))
+                {
+                    radiator.Family = catalogue.Families.First(f => f.Id == radiator.FamilyId);
+                    radiator.Article = radiator.Family.Articles.First(a => a.Code == radiator.ArticleCode);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes the state file, if there is one; called under the lock after each change.
+        /// Radiators are saved by family id and article code.
+        /// </summary>
+        private void Save()
+        {
+            if (string.IsNullOrEmpty(stateFile))
+            {
+                return;
+            }
+            foreach (var radiator in configurations.Values.SelectMany(c => c.Rooms).SelectMany(r => r.Radiators))
+            {
+                (radiator.FamilyId, radiator.ArticleCode) = (radiator.Family.Id, radiator.Article.Code);
+            }
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(stateFile)));
+            File.WriteAllText(stateFile + ".tmp", JsonSerializer.Serialize(state, StateJson));
+            File.Move(stateFile + ".tmp", stateFile, true);
         }
 
         public void Map(WebApplication app)
@@ -68,23 +103,12 @@ namespace IxdeNor.StandInServer
             Handle(api, "DELETE", "/configurations/{config:int}/rooms/{room:int}/radiators/{radiator:int}", DeleteRadiator);
             Handle(api, "POST", "/configurations/{config:int}/share", Share);
 
-            // For tests: the messages that sharing would have sent, and expiring every token.
+            // For tests: the messages that sharing would have sent.
             app.MapGet("/_admin/shares", () =>
             {
                 lock (gate)
                 {
                     return Results.Json(shares.ToList());
-                }
-            });
-            app.MapPost("/_admin/tokens/expire", () =>
-            {
-                lock (gate)
-                {
-                    foreach (string token in tokens.Keys.ToList())
-                    {
-                        tokens[token] = DateTime.MinValue;
-                    }
-                    return Results.Json(new { expired = tokens.Count });
                 }
             });
         }
@@ -118,7 +142,12 @@ namespace IxdeNor.StandInServer
                             CheckToken(call.Query("token"));
                         }
                         // Serialised here, under the lock: the results are lazy views of the state.
-                        return Envelope("ok", JsonSerializer.SerializeToNode(handler(call)), 200);
+                        var result = JsonSerializer.SerializeToNode(handler(call));
+                        if (method != "GET")
+                        {
+                            Save();
+                        }
+                        return Envelope("ok", result, 200);
                     }
                     catch (ApiError error)
                     {
@@ -195,7 +224,7 @@ namespace IxdeNor.StandInServer
             {
                 throw new ApiError("name is required");
             }
-            var configuration = new Configuration { Id = nextConfigurationId++, Code = NewCode(), Name = name, Language = call.Text("language") ?? "en" };
+            var configuration = new Configuration { Id = state.NextConfigurationId++, Code = NewCode(), Name = name, Language = call.Text("language") ?? "en" };
             configurations[configuration.Id] = configuration;
             return new { id = configuration.Id, code = configuration.Code, name = configuration.Name };
         }
@@ -234,7 +263,7 @@ namespace IxdeNor.StandInServer
             string name = (string)call.Body?["name"];
             var copy = new Configuration
             {
-                Id = nextConfigurationId++,
+                Id = state.NextConfigurationId++,
                 Code = NewCode(),
                 Name = string.IsNullOrEmpty(name) ? source.Name : name,
                 Language = source.Language,
@@ -244,20 +273,20 @@ namespace IxdeNor.StandInServer
             };
             foreach (var room in source.Rooms)
             {
-                var roomCopy = new Room { Id = nextRoomId++, Collections = room.Collections.ToList() };
+                var roomCopy = new Room { Id = state.NextRoomId++, Collections = room.Collections.ToList() };
                 roomCopy.SetFrom(room);
                 roomCopy.HeatDemand = room.HeatDemand;
                 foreach (var radiator in room.Radiators)
                 {
                     roomCopy.Radiators.Add(new Radiator
                     {
-                        Id = nextRadiatorId++,
+                        Id = state.NextRadiatorId++,
                         Family = radiator.Family,
                         Article = radiator.Article,
                         ColorCode = radiator.ColorCode,
                         ConnectionCode = radiator.ConnectionCode,
                         Power = radiator.Power,
-                        Accessories = radiator.Accessories.Select(a => new Accessory { Id = nextAccessoryId++, Definition = a.Definition }).ToList()
+                        Accessories = radiator.Accessories.Select(a => new Accessory { Id = state.NextAccessoryId++, Definition = a.Definition }).ToList()
                     });
                 }
                 copy.Rooms.Add(roomCopy);
@@ -408,7 +437,7 @@ namespace IxdeNor.StandInServer
         {
             var configuration = Config(call);
             var room = ReadRoom(call);
-            room.Id = nextRoomId++;
+            room.Id = state.NextRoomId++;
             configuration.Rooms.Add(room);
             Recompute(configuration);
             return RoomJson(call, configuration, room);
@@ -554,7 +583,7 @@ namespace IxdeNor.StandInServer
             var room = RoomOf(configuration, call.Route("room"));
             string code = call.Text("code");
             var family = catalogue.Families.FirstOrDefault(f => f.Articles.Any(a => a.Code == code)) ?? throw new ApiError("unknown article " + code);
-            var radiator = new Radiator { Id = nextRadiatorId++, Family = family, Article = family.Articles.First(a => a.Code == code) };
+            var radiator = new Radiator { Id = state.NextRadiatorId++, Family = family, Article = family.Articles.First(a => a.Code == code) };
             SetOptions(radiator, call.Text("color"), call.Text("connection"));
             room.Radiators.Add(radiator);
             Recompute(configuration);
@@ -600,7 +629,7 @@ namespace IxdeNor.StandInServer
             if (radiator.ConnectionCode != connection)
             {
                 var definitions = family.Accessories.Concat(catalogue.Connections.FirstOrDefault(c => c.Code == connection)?.Accessories ?? new List<AccessoryDef>());
-                radiator.Accessories = definitions.Select(d => new Accessory { Id = nextAccessoryId++, Definition = d }).ToList();
+                radiator.Accessories = definitions.Select(d => new Accessory { Id = state.NextAccessoryId++, Definition = d }).ToList();
             }
             radiator.ColorCode = colour;
             radiator.ConnectionCode = connection;
@@ -633,7 +662,7 @@ namespace IxdeNor.StandInServer
 
         /// <summary>
         /// Keeps the message sharing would send (name, mail, optional dealer_name) with the
-        /// configuration's code; GET /_admin/shares lists them.
+        /// configuration's code, and prints it; GET /_admin/shares lists them.
         /// </summary>
         private object Share(Call call)
         {
@@ -644,7 +673,6 @@ namespace IxdeNor.StandInServer
             {
                 throw new ApiError("name and mail are required");
             }
-            string code = configuration.Code.Substring(0, 3) + "-" + configuration.Code.Substring(3, 3) + "-" + configuration.Code.Substring(6);
             var lines = configuration.Rooms.Select(r => $"- {r.Name}: heat demand {r.HeatDemand} W, radiators {r.Radiators.Sum(x => x.Power)} W");
             var message = new
             {
@@ -654,10 +682,11 @@ namespace IxdeNor.StandInServer
                 mail,
                 dealer_name = call.Text("dealer_name"),
                 subject = "Your radiator plan " + configuration.Name,
-                body = $"Dear {name},\n\nyour radiator plan \"{configuration.Name}\" can be opened with code {code}.\n" + string.Join("\n", lines) + "\n",
+                body = $"Dear {name},\n\nyour radiator plan \"{configuration.Name}\" can be opened with code {configuration.Code}.\n" + string.Join("\n", lines) + "\n",
                 sent_at = DateTime.UtcNow.ToString("o")
             };
             shares.Add(message);
+            Console.WriteLine($"Share e-mail to {mail}\nSubject: {message.subject}\n\n{message.body}");
             return message;
         }
 
@@ -839,6 +868,20 @@ namespace IxdeNor.StandInServer
             }
         }
 
+        /// <summary>
+        /// All that the API keeps; the state file holds it as JSON.
+        /// </summary>
+        private class State
+        {
+            public Dictionary<string, DateTime> Tokens = new Dictionary<string, DateTime>();
+            public Dictionary<int, Configuration> Configurations = new Dictionary<int, Configuration>();
+            public List<object> Shares = new List<object>();
+            public int NextConfigurationId = 1001;
+            public int NextRoomId = 1;
+            public int NextRadiatorId = 1;
+            public int NextAccessoryId = 1;
+        }
+
         private class Configuration
         {
             public int Id;
@@ -889,8 +932,10 @@ namespace IxdeNor.StandInServer
         private class Radiator
         {
             public int Id;
-            public FamilyDef Family;
-            public ArticleDef Article;
+            [JsonIgnore] public FamilyDef Family;
+            [JsonIgnore] public ArticleDef Article;
+            public int FamilyId;
+            public string ArticleCode;
             public string ColorCode;
             public string ConnectionCode;
             public int Power;

@@ -1,7 +1,8 @@
 // Stand-in for the two remote servers the app talks to: the website API under /{lang}/eua/...
 // (Services/ApiService.cs) and the CALVALIX API under /calvalix/ (Services/CALVALIX/ApiService.cs).
 // Written from the app's calls; PATHS.md lists the paths and the settings that point the app here.
-// The catalogue comes from catalogue.json beside the program; all else is kept in memory.
+// The catalogue comes from catalogue.json beside the program; all else is kept in memory, and the
+// CALVALIX state also in the file that the setting IXDENOR_SERVER_STATE names, if it is set.
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 
@@ -21,7 +22,7 @@ namespace IxdeNor.StandInServer
 
             var catalogue = Catalogue.Load(Path.Combine(AppContext.BaseDirectory, "catalogue.json"));
             new Website(catalogue.Website).Map(app);
-            new Calvalix(catalogue.Calvalix).Map(app);
+            new Calvalix(catalogue.Calvalix, Environment.GetEnvironmentVariable("IXDENOR_SERVER_STATE")).Map(app);
             return app;
         }
 

@@ -7,12 +7,12 @@ namespace IxdeNor.Tests.Calvalix
     {
         [Theory]
         [InlineData("12", 12f)]
-        [InlineData(" 0.036 ", 0.04f)]
+        [InlineData(" 0.036 ", 0.036f)]
         [InlineData("1,5", 1.5f)]
         [InlineData("0", 0f)]
         public void EntryValueToFloatReadsNumbersWithEitherDecimalSign(string text, float expected)
         {
-            Assert.Equal(expected, Constants.EntryValueToFloat(text, 2), 3);
+            Assert.Equal(expected, Constants.EntryValueToFloat(text, 2), 4);
         }
 
         [Fact]

@@ -79,7 +79,8 @@ namespace IxdeNor.Helpers.CALVALIX {
         public static readonly string Key_ShareEmail = "share_email";
 
         /// <summary>
-        /// Reads a number typed into an entry, rounded to the given decimals. Both "," and "." are
+        /// Reads a number typed into an entry, kept as typed (a lambda of 0.035 stays 0.035, whatever
+        /// decimals the caller names). Both "," and "." are
         /// taken as the decimal sign, so "1,5" and "1.5" both give 1.5. An empty field gives -1;
         /// text that is not a number, or a negative number, gives -2. Callers therefore read any
         /// value below 0 as unusable and -2 or lower as "not a number".
@@ -93,7 +94,7 @@ namespace IxdeNor.Helpers.CALVALIX {
                 return -2;
             }
 
-            return (float)Math.Round(number, decimals);
+            return (float)number;
         }
 
         /// <summary>

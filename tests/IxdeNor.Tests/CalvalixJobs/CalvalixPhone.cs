@@ -172,10 +172,10 @@ namespace IxdeNor.Tests.CalvalixJobs
                 .Select(m => int.Parse(m.Groups[1].Value)).Skip(skip).First();
         }
 
-        /// <summary>Checks that the open alert has the title, and closes it.</summary>
+        /// <summary>Waits for an alert with the title, and closes it.</summary>
         protected void Alert(string title, string button = "OK")
         {
-            Assert.Contains("-- alert: " + title + " --", phone.Screen());
+            phone.WaitFor("-- alert: " + title + " --");
             phone.Answer(button);
         }
 

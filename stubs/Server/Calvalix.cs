@@ -26,7 +26,7 @@ namespace IxdeNor.StandInServer
         private readonly string stateFile;
         // One lock for all state: tokens, configurations and shares.
         private readonly object gate = new object();
-        private State state = new State();
+        private readonly State state = new State();
         private Dictionary<string, DateTime> tokens => state.Tokens;
         private Dictionary<int, Configuration> configurations => state.Configurations;
         private List<object> shares => state.Shares;
@@ -39,10 +39,15 @@ namespace IxdeNor.StandInServer
         {
             this.catalogue = catalogue;
             this.stateFile = stateFile;
-            if (!string.IsNullOrEmpty(stateFile) && File.Exists(stateFile))
+            if (string.IsNullOrEmpty(stateFile))
+            {
+                return;
+            }
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(stateFile)));
+            if (File.Exists(stateFile))
             {
                 state = JsonSerializer.Deserialize<State>(File.ReadAllText(stateFile), StateJson);
-                foreach (var radiator in configurations.Values.SelectMany(c => c.Rooms).SelectMany(r => r.Radiators))
+                foreach (var radiator in Radiators())
                 {
                     radiator.Family = catalogue.Families.First(f => f.Id == radiator.FamilyId);
                     radiator.Article = radiator.Family.Articles.First(a => a.Code == radiator.ArticleCode);
@@ -60,13 +65,17 @@ namespace IxdeNor.StandInServer
             {
                 return;
             }
-            foreach (var radiator in configurations.Values.SelectMany(c => c.Rooms).SelectMany(r => r.Radiators))
+            foreach (var radiator in Radiators())
             {
                 (radiator.FamilyId, radiator.ArticleCode) = (radiator.Family.Id, radiator.Article.Code);
             }
-            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(stateFile)));
             File.WriteAllText(stateFile + ".tmp", JsonSerializer.Serialize(state, StateJson));
             File.Move(stateFile + ".tmp", stateFile, true);
+        }
+
+        private IEnumerable<Radiator> Radiators()
+        {
+            return configurations.Values.SelectMany(c => c.Rooms).SelectMany(r => r.Radiators);
         }
 
         public void Map(WebApplication app)

@@ -5,41 +5,20 @@ using System.Linq;
 using System.Reflection;
 using Module = IxdeNor.Helpers.Module;
 using System.Resources;
-using System.Threading.Tasks;
 using IxdeNor.Helpers;
 using IxdeNor.Models;
 using IxdeNor.Platform;
 using IxdeNor.Resources;
-using Microsoft.AspNetCore.Builder;
+using IxdeNor.Tests.Server;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xunit;
 
 namespace IxdeNor.Tests.MainAppJobs
 {
-    /// <summary>The website the app talks to: the stand-in server in-process, named by IXDENOR_WEBSITE_URL while the class runs.</summary>
-    public sealed class WebsiteFixture : IAsyncLifetime
-    {
-        readonly string saved = Environment.GetEnvironmentVariable("IXDENOR_WEBSITE_URL");
-        WebApplication server;
-
-        public async Task InitializeAsync()
-        {
-            string url;
-            (server, url) = await StandInServer.StandInServer.StartAsync();
-            Environment.SetEnvironmentVariable("IXDENOR_WEBSITE_URL", url);
-        }
-
-        public async Task DisposeAsync()
-        {
-            Environment.SetEnvironmentVariable("IXDENOR_WEBSITE_URL", saved);
-            await server.DisposeAsync();
-        }
-    }
-
     /// <summary>The main app's jobs, run from the start on the stand-in phone as a user runs them.</summary>
     [Collection("Phone")]
-    public class MainAppJobsTests : IClassFixture<WebsiteFixture>, IDisposable
+    public class MainAppJobsTests : IClassFixture<ServerFixture>, IDisposable
     {
         Phone phone;
 

@@ -21,13 +21,11 @@ namespace IxdeNor.Pages
             SetViewPositions();
         }
 
-        private void OnWebsite_Clicked(object sender, System.EventArgs e)
+        private async void OnWebsite_Clicked(object sender, System.EventArgs e)
         {
             (sender as Button).IsEnabled = false;
-            // OpenAsync is not awaited, so the button is re-enabled right after the launch starts
-            // rather than after the browser opens, and any failure from the launch task goes
-            // unobserved here.
-            Browser.OpenAsync(new System.Uri(WebsiteUrls.GetInfoWebsiteUrl()), BrowserLaunchMode.SystemPreferred);
+            // The button is enabled again only once the browser has been opened.
+            await Browser.OpenAsync(new System.Uri(WebsiteUrls.GetInfoWebsiteUrl()), BrowserLaunchMode.SystemPreferred);
             Analytics.Instance.LogExternalContentOpened("zenmerex_website", "root");
             (sender as Button).IsEnabled = true;
         }

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using IxdeNor.Helpers.CALVALIX;
 using Xunit;
 
@@ -200,6 +202,9 @@ namespace IxdeNor.Tests.CalvalixJobs
             phone.Tap("calvalix_icon_back.png");
             phone.Tap("Resume project");
             phone.WaitFor("Keuken | Kitchen");
+            // Only the rooms panel shown listens for room changes, not that of the tabs before.
+            var listeners = phone.Run(() => (Delegate)typeof(App).GetField("CALVALIXOnRoomsChanged", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(App));
+            Assert.Single(listeners.GetInvocationList());
             phone.Tap("calvalix_icon_back.png");
 
             // A new project would replace it: asked first.

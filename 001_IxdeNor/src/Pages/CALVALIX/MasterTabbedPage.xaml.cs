@@ -54,17 +54,14 @@ namespace IxdeNor.Pages.CALVALIX
 
         public void ResetPages()
         {
-            // This sets a fresh context on the panel instance created from the XAML, before the
-            // field is pointed at a new page.
-            pgLocationContentPage.BindingContext = new LocationViewModel();
+            // The panels shown take the master's new view models; the rooms panel builds its
+            // cells again for its new one.
+            MasterViewModel masterViewModel = (MasterViewModel)GetViewModel();
 
-            pgLocationContentPage = new LocationContentPage();
-            pgHouseContentPage = new HouseContentPage();
-            pgRoomsContentPage = new RoomsContentPage();
-
-            pgLocationContentPage.BindingContext = new LocationViewModel();
-            pgHouseContentPage.BindingContext = new HouseViewModel();
-            pgRoomsContentPage.BindingContext = new RoomsViewModel();
+            pgLocationContentPage.BindingContext = masterViewModel.Location;
+            pgHouseContentPage.BindingContext = masterViewModel.House;
+            pgRoomsContentPage.BindingContext = masterViewModel.Rooms;
+            pgRoomsContentPage.UpdateRooms();
         }
 
         private void SetViewPositions()

@@ -62,9 +62,8 @@ namespace IxdeNor.Pages.CALVALIX
                 double widthScreen = App.DeviceDimensions.ScreenWidth;
 
                 int numberOfColors = 7;
-                // One more row than the colours need is always added: 7 colours give 1 + 1 + 0 = 2
-                // rows, 8 give 1 + 1 + 1 = 3, so the grid ends with an empty row of gridHeight.
-                int rows = 1 + viewModel.Colors.Count / numberOfColors + (viewModel.Colors.Count % numberOfColors > 0 ? 1 : 0);
+                // As many rows as the colours fill: 7 colours give 1 + 0 = 1 row, 8 give 1 + 1 = 2.
+                int rows = viewModel.Colors.Count / numberOfColors + (viewModel.Colors.Count % numberOfColors > 0 ? 1 : 0);
                 float padding = 14;
                 // Seven equal columns across the screen minus the 14-unit margin on each side,
                 // which matches the grid's left and right Margin; on a 375-wide screen each column

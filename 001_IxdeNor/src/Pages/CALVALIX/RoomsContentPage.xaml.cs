@@ -12,12 +12,23 @@ namespace IxdeNor.Pages.CALVALIX
     public partial class RoomsContentPage : StackLayout
     {
         private bool firstTime = true;
+
+        /// <summary>
+        /// The panel of the tabs built last, the only one shown; the one before it stops listening.
+        /// </summary>
+        private static RoomsContentPage listeningPage;
+
         public RoomsContentPage()
         {
             InitializeComponent();
 
             // Any change raised through CALVALIXOnRoomsChanged rebuilds every cell from scratch, so
             // UpdateRooms must stay repeatable without leaving duplicates.
+            if (listeningPage != null)
+            {
+                App.Current.CALVALIXOnRoomsChanged -= listeningPage.UpdateRooms;
+            }
+            listeningPage = this;
             App.Current.CALVALIXOnRoomsChanged += UpdateRooms;
 
             // This call does nothing until a BindingContext is set; OnBindingContextChanged

@@ -268,9 +268,10 @@ namespace IxdeNor.ViewModels.CALVALIX
                     roomData.SurfaceWindows1, roomData.SurfaceWindows2, roomData.SurfaceWindows3,roomData.SurfaceWindows4, roomData.SurfaceWindows5,
                     roomData.SurfaceWindows6, roomData.SurfaceWindows7, roomData.SurfaceWindows8,roomData.SurfaceWindows9, roomData.SurfaceWindows10,
                 };
-                // This keeps all ten stored areas. FieldsHaveChanged compares window cell i
-                // against entry i of this list.
-                editWindows = windows;
+                // The ten stored areas in the order the cells below show them: the first, then
+                // those above 0, then the rest. FieldsHaveChanged compares window cell i against
+                // entry i of this list.
+                editWindows = windows.Take(1).Concat(windows.Skip(1).OrderBy(window => window > 0 ? 0 : 1)).ToList();
 
                 int count = 0;
                 int canSkip = 0;
@@ -978,6 +979,8 @@ namespace IxdeNor.ViewModels.CALVALIX
                 // they are.
                 if (value <= -2)
                 {
+                    // No field above is marked: the one from an earlier attempt is cleared.
+                    numberOfIncorrectField = -1;
                     lastValidationResult = ValidationResult.EnteredInvalidNumber;
                     return false;
                 }

@@ -141,13 +141,17 @@ namespace IxdeNor.ViewModels.CALVALIX
                     }
                     i++;
                 }
-                // This compares with EditCells.Count - 1, not with the option count, and it only
-                // ever turns the entry layout on, never off.
-                if (EditCells != null && EditCells.Count - 1 == index)
+                // As in OnCheckboxChanged, only the last option shows the entry layout; any other
+                // option hides it again.
+                if (EditCells != null && EditCells.Count > 0 && index == CheckBoxCellViewModels.Count - 1)
                 {
                     optionWithEntriesHasBeenSelected = true;
-                    OnPropertyChanged("ShowEntryLayout");
                 }
+                else
+                {
+                    optionWithEntriesHasBeenSelected = false;
+                }
+                OnPropertyChanged("ShowEntryLayout");
             }
             else
             {

@@ -155,17 +155,17 @@ namespace IxdeNor.ViewModels.CALVALIX
 
             // Each label setter picks its own position from the whole text, so passing the same
             // string to all ten is intended; e.g. "ab" fills labels 1 and 2 with "A" and "B" and
-            // leaves the rest "_".
-            CodeLabel1Text = e.NewTextValue.ToUpper();
-            CodeLabel2Text = e.NewTextValue.ToUpper();
-            CodeLabel3Text = e.NewTextValue.ToUpper();
-            CodeLabel4Text = e.NewTextValue.ToUpper();
-            CodeLabel5Text = e.NewTextValue.ToUpper();
-            CodeLabel6Text = e.NewTextValue.ToUpper();
-            CodeLabel7Text = e.NewTextValue.ToUpper();
-            CodeLabel8Text = e.NewTextValue.ToUpper();
-            CodeLabel9Text = e.NewTextValue.ToUpper();
-            CodeLabel10Text = e.NewTextValue.ToUpper();
+            // leaves the rest "_", as null text leaves all ten.
+            CodeLabel1Text = e.NewTextValue?.ToUpper();
+            CodeLabel2Text = e.NewTextValue?.ToUpper();
+            CodeLabel3Text = e.NewTextValue?.ToUpper();
+            CodeLabel4Text = e.NewTextValue?.ToUpper();
+            CodeLabel5Text = e.NewTextValue?.ToUpper();
+            CodeLabel6Text = e.NewTextValue?.ToUpper();
+            CodeLabel7Text = e.NewTextValue?.ToUpper();
+            CodeLabel8Text = e.NewTextValue?.ToUpper();
+            CodeLabel9Text = e.NewTextValue?.ToUpper();
+            CodeLabel10Text = e.NewTextValue?.ToUpper();
             this.OnPropertyChanged("CodeLabel1Text");
             this.OnPropertyChanged("CodeLabel2Text");
             this.OnPropertyChanged("CodeLabel3Text");

@@ -123,6 +123,12 @@ namespace IxdeNor.ViewModels.CALVALIX
         /// </summary>
         void CountryPickerChanged(int index)
         {
+            // The picker reports -1 while its list is swapped, as when the wizard is reset and
+            // the panel takes a new view model: no country is chosen then, and nothing changes.
+            if (index < 0)
+            {
+                return;
+            }
             indexOfSelectedCountry = index;
             // Item7 must hold one entry per country picker index, or this throws.
             var regions = countriesAndCities.Item7[index];

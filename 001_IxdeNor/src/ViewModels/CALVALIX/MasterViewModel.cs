@@ -120,6 +120,7 @@ namespace IxdeNor.ViewModels.CALVALIX
         /// </summary>
         public void ResetAllViewModels()
         {
+            TabManager.ResetTabs();
             ChangeTab(0);
             UpdateTabbarIcons();
 

@@ -43,13 +43,13 @@ namespace IxdeNor.Views.CALVALIX
 
         protected override bool OnBackgroundClicked()
         {
-            // Handlers are detached here because a background tap may close the popup; on Android
-            // the popup stays open yet stops reacting to the view model's focus requests.
-            RemoveEvents();
+            // On Android the popup stays open and keeps its handlers; elsewhere a background tap
+            // closes it, so they are detached.
             if (Device.RuntimePlatform == "Android")
             {
                 return false;
             }
+            RemoveEvents();
             return base.OnBackgroundClicked();
         }
 

@@ -123,8 +123,8 @@ namespace IxdeNor.ViewModels.CALVALIX
         /// </summary>
         void CountryPickerChanged(int index)
         {
-            // The picker reports -1 while its list is swapped, as when the wizard is reset and
-            // the panel takes a new view model: no country is chosen then, and nothing changes.
+            // The picker hands -1 to the view model it leaves when the wizard is reset and its
+            // list is swapped: no country is chosen then, and nothing changes.
             if (index < 0)
             {
                 return;

@@ -1,4 +1,4 @@
-// Stand-in for the phone's side of IxdeNor.Dependencies (on Android: 002_IxdeNorDroid/src/
+// Stand-in for the phone's side of IxdeNor.Dependencies (on Android: IxdeNorDroid/src/
 // Dependencies): each does the device's work plainly. Other apps are opened through the
 // Launcher (which records and prints the URI), files are "viewed" by reporting them, storage is
 // a folder under the phone's data folder.

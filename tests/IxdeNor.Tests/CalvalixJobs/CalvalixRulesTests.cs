@@ -115,7 +115,7 @@ namespace IxdeNor.Tests.CalvalixJobs
             var house = phone.Run(() => App.CALVALIXMasterViewModel.House);
             phone.Run(() =>
             {
-                foreach (var section in new[] { house.Insulation, house.WindowFrames, house.WindowGlas, house.Heating })
+                foreach (var section in new[] { house.Insulation, house.WindowFrames, house.WindowGlass, house.Heating })
                 {
                     section.OnCheckboxChanged(section.Options.Last(), true);
                 }
@@ -131,7 +131,7 @@ namespace IxdeNor.Tests.CalvalixJobs
                     (cells[2].Value1, cells[2].Value2) = (vbkThickness, "0.03");
                     (cells[3].Value1, cells[3].Value2) = (roofThickness, roofLambda);
                     house.WindowFrames.EditCells[0].Value1 = uf;
-                    house.WindowGlas.EditCells[0].Value1 = ug;
+                    house.WindowGlass.EditCells[0].Value1 = ug;
                     house.Heating.EditCells[0].Value1 = flow;
                     house.Heating.EditCells[1].Value1 = back;
                     house.OnNextClicked(null);

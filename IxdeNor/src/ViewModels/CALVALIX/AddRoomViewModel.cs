@@ -49,14 +49,14 @@ namespace IxdeNor.ViewModels.CALVALIX
         private List<KeyValueModel> roomTypeOptions;
         private List<WindowsCellViewModel> windowViewModels;
 
-        private NoArgumentsHandler AMethod;
+        private NoArgumentsHandler noArgumentsHandler;
         private EntryCellViewModel nameRoomViewModel;
         private PickerCellViewModel typeRoomViewModel;
         private PickerCellViewModel aboveRoomViewModel;
         private PickerCellViewModel belowRoomViewModel;
         private EntryCellViewModel surfaceViewModel;
         private EntryCellViewModel heightViewModel;
-        private EntryCellViewModel lengthOutSideWallViewModel;
+        private EntryCellViewModel lengthOutsideWallViewModel;
         public bool isEditMode;
 
         private RoomData roomData;
@@ -66,15 +66,15 @@ namespace IxdeNor.ViewModels.CALVALIX
         public delegate void AddWindowHandler();
         public event AddWindowHandler OnWindowAdded;
 
-        private void AddRoomViewModel_OnButtonCLicked(string a, string b)
+        private void AddRoomViewModel_OnButtonClicked(string a, string b)
         {
         }
 
         public delegate int ButtonClickHandler(String a, String b);
 
-        public event ButtonClickHandler OnButtonCLicked;
+        public event ButtonClickHandler OnButtonClicked;
 
-        public void NoArgumenmethodss()
+        public void NoArgumentsMethod()
         {
         }
 
@@ -135,13 +135,13 @@ namespace IxdeNor.ViewModels.CALVALIX
 
         private void SetupCellViewModels()
         {
-            var surface = roomData?.Name;
+            var name = roomData?.Name;
             if (isEditMode)
             {
-                editName = surface;
+                editName = name;
             }
 
-            nameRoomViewModel = new EntryCellViewModel(CALVALIXResources.Name, null, null, false, CALVALIXResources.CompleteNameRoom, surface);
+            nameRoomViewModel = new EntryCellViewModel(CALVALIXResources.Name, null, null, false, CALVALIXResources.CompleteNameRoom, name);
             nameRoomViewModel.HideLowerLineColor = true;
 
             var topChoiceAbove = new KeyValueModel();
@@ -254,11 +254,11 @@ namespace IxdeNor.ViewModels.CALVALIX
                 editLengthWall = roomData.LengthOutsideWall;
             }
 
-            lengthOutSideWallViewModel = new EntryCellViewModel(CALVALIXResources.LengthOutsideWall, null, null, true, CALVALIXResources.CompleteLengthOutsideWall, lengthWall);
-            lengthOutSideWallViewModel.HideLowerLineColor = true;
+            lengthOutsideWallViewModel = new EntryCellViewModel(CALVALIXResources.LengthOutsideWall, null, null, true, CALVALIXResources.CompleteLengthOutsideWall, lengthWall);
+            lengthOutsideWallViewModel.HideLowerLineColor = true;
 
             cellViewModels = new List<BaseViewModel>() { nameRoomViewModel, typeRoomViewModel, aboveRoomViewModel,
-                belowRoomViewModel, surfaceViewModel, heightViewModel, lengthOutSideWallViewModel };
+                belowRoomViewModel, surfaceViewModel, heightViewModel, lengthOutsideWallViewModel };
 
             if (isEditMode && roomData != null)
             {
@@ -448,28 +448,27 @@ namespace IxdeNor.ViewModels.CALVALIX
             if (ValidateFields())
             {
                 // Save
-                Tuple<bool, RoomData> t;
+                Tuple<bool, RoomData> saveResult;
                 if (isEditMode)
                 {
-                    t = await App.Current.CALVALIXApiService.PutRoom(roomData);
+                    saveResult = await App.Current.CALVALIXApiService.PutRoom(roomData);
                 }
                 else
                 {
-                    t = await App.Current.CALVALIXApiService.PostRoom(roomData);
+                    saveResult = await App.Current.CALVALIXApiService.PostRoom(roomData);
                 }
 
                 UserDialogs.Instance.HideLoading();
                 // Both a failure flag and a missing room are treated as a server failure. Local
                 // storage is left untouched in either case.
-                if (!t.Item1 || t.Item2 == null)
+                if (!saveResult.Item1 || saveResult.Item2 == null)
                 {
                     await App.Current.MainPage.DisplayAlert(CALVALIXResources.ConnectingToServerFailedTitle, CALVALIXResources.ConnectingToServerFailedMessage, cancel: CALVALIXResources.OK);
                     return;
                 }
                 // The stored room list is updated only after the server accepts the change. The
                 // server's returned room replaces or extends the local copy.
-                var s = Settings.GetJson(Constants.KeyRoomsDatas);
-                var roomsData = App.Current.CALVALIXDataService.Deserialize<RoomsData>(s);
+                var roomsData = App.Current.CALVALIXDataService.Deserialize<RoomsData>(Settings.GetJson(Constants.KeyRoomsDatas));
                 if (roomsData.Rooms == null)
                 {
                     roomsData.Rooms = new List<RoomData>();
@@ -488,12 +487,12 @@ namespace IxdeNor.ViewModels.CALVALIX
                         // Make sure to update the item
                         if (index != -1)
                         {
-                            roomsData.Rooms[index] = t.Item2;
+                            roomsData.Rooms[index] = saveResult.Item2;
                         }
                     }
                 }
                 else
-                    roomsData.Rooms.Add(t.Item2);
+                    roomsData.Rooms.Add(saveResult.Item2);
 
                 // The list is saved before the change message is sent, so listeners that reload
                 // from Settings see the new room.
@@ -514,7 +513,7 @@ namespace IxdeNor.ViewModels.CALVALIX
                 belowRoomViewModel.HasError = false;
                 surfaceViewModel.HasErrorValue1 = false;
                 heightViewModel.HasErrorValue1 = false;
-                lengthOutSideWallViewModel.HasErrorValue1 = false;
+                lengthOutsideWallViewModel.HasErrorValue1 = false;
 
                 // NotCompleted and EnteredInvalidNumber mark the cell given by
                 // numberOfIncorrectField. They differ only in the alert text.
@@ -541,7 +540,7 @@ namespace IxdeNor.ViewModels.CALVALIX
                             heightViewModel.HasErrorValue1 = true;
                             break;
                         case 7:
-                            lengthOutSideWallViewModel.HasErrorValue1 = true;
+                            lengthOutsideWallViewModel.HasErrorValue1 = true;
                             break;
                     }
 
@@ -573,7 +572,7 @@ namespace IxdeNor.ViewModels.CALVALIX
                             heightViewModel.HasErrorValue1 = true;
                             break;
                         case 7:
-                            lengthOutSideWallViewModel.HasErrorValue1 = true;
+                            lengthOutsideWallViewModel.HasErrorValue1 = true;
                             break;
                     }
 
@@ -596,7 +595,7 @@ namespace IxdeNor.ViewModels.CALVALIX
                 }
                 else if (lastValidationResult == ValidationResult.LengthOutSideWallMaxValue)
                 {
-                    lengthOutSideWallViewModel.HasErrorValue1 = true;
+                    lengthOutsideWallViewModel.HasErrorValue1 = true;
                     await App.Current.MainPage.DisplayAlert(CALVALIXResources.MaxLengthTitle, CALVALIXResources.MaxLengthDescription, cancel: CALVALIXResources.OK);
                 }
             }
@@ -790,7 +789,7 @@ namespace IxdeNor.ViewModels.CALVALIX
                 return true;
             }
 
-            if (lengthOutSideWallViewModel.Value1 != null && Math.Abs(Constants.EntryValueToFloat(lengthOutSideWallViewModel.Value1, 2) - editLengthWall) > 0.001f)
+            if (lengthOutsideWallViewModel.Value1 != null && Math.Abs(Constants.EntryValueToFloat(lengthOutsideWallViewModel.Value1, 2) - editLengthWall) > 0.001f)
             {
                 return true;
             }
@@ -889,9 +888,9 @@ namespace IxdeNor.ViewModels.CALVALIX
                 return false;
             }
 
-            if (Constants.EntryValueToFloat(lengthOutSideWallViewModel.Value1, 2) < 0)
+            if (Constants.EntryValueToFloat(lengthOutsideWallViewModel.Value1, 2) < 0)
             {
-                if (Constants.EntryValueToFloat(lengthOutSideWallViewModel.Value1, 2) <= -2)
+                if (Constants.EntryValueToFloat(lengthOutsideWallViewModel.Value1, 2) <= -2)
                 {
                     lastValidationResult = ValidationResult.EnteredInvalidNumber;
                 }
@@ -904,7 +903,7 @@ namespace IxdeNor.ViewModels.CALVALIX
             }
             else
             {
-                roomData.LengthOutsideWall = Constants.EntryValueToFloat(lengthOutSideWallViewModel.Value1, 2);
+                roomData.LengthOutsideWall = Constants.EntryValueToFloat(lengthOutsideWallViewModel.Value1, 2);
             }
 
             // The outside wall length may not exceed the surface value just stored. Example: with
@@ -1047,11 +1046,11 @@ namespace IxdeNor.ViewModels.CALVALIX
             {
                 UserDialogs.Instance.ShowLoading(CALVALIXResources.ConnectingToServer);
 
-                var succes = await App.Current.CALVALIXApiService.DestroyRoom(roomId);
+                var success = await App.Current.CALVALIXApiService.DestroyRoom(roomId);
 
                 UserDialogs.Instance.HideLoading();
 
-                if (succes)
+                if (success)
                 {
                     // The local room list changes only after the server confirms the deletion. If
                     // several rooms share the Id, only the last one found is removed.
@@ -1063,10 +1062,10 @@ namespace IxdeNor.ViewModels.CALVALIX
                     {
                         for (int i = 0; i < roomsData.Rooms.Count; i++)
                         {
-                            var keyValueModel = roomsData.Rooms[i];
-                            if (keyValueModel.Id == roomId)
+                            var room = roomsData.Rooms[i];
+                            if (room.Id == roomId)
                             {
-                                roomToRemove = keyValueModel;
+                                roomToRemove = room;
                             }
                         }
 

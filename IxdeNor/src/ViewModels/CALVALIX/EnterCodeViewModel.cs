@@ -15,8 +15,8 @@ namespace IxdeNor.ViewModels.CALVALIX
     /// </summary>
     public class EnterCodeViewModel : BaseViewModel
     {
-        public delegate void EnteredCodehandler(string code);
-        public event EnteredCodehandler OnEnteredCode;
+        public delegate void EnteredCodeHandler(string code);
+        public event EnteredCodeHandler OnEnteredCode;
 
         public delegate void ChangeFocusHandler(bool focussed);
         public event ChangeFocusHandler OnChangeFocus;
@@ -54,7 +54,7 @@ namespace IxdeNor.ViewModels.CALVALIX
 
         private async void TappedClose()
         {
-            if (Device.RuntimePlatform == "Android") await Task.Delay(300);
+            if (Device.RuntimePlatform == Device.Android) await Task.Delay(300);
 
             this.ClosePopup(true);
         }

@@ -17,7 +17,7 @@ namespace IxdeNor.ViewModels.CALVALIX
     {
         //Indicates if some data has been changed and the data should be reasked to the server
         bool haveNotSavedChange = false;
-        int EntryFieldWithNoValue = -1;
+        int numberOfIncorrectField = -1;
         ValidationResult lastValidationResult = ValidationResult.None;
         BuildingData buildingData;
 
@@ -63,24 +63,10 @@ namespace IxdeNor.ViewModels.CALVALIX
             {
                 try
                 {
-                    //To stop unit tests from making funny things
-                    var jsonSettings = new JsonSerializerSettings
-                    {
-                        TraceWriter = null,
-                        NullValueHandling = NullValueHandling.Ignore
-                    };
-
                     buildingData = App.Current.CALVALIXDataService.Deserialize<BuildingData>(jsonBuildingData);
 
                     if (buildingData != null)
                     {
-                        // These reads touch each property once after deserializing. Any exception
-                        // they raise is caught below and replaced with an empty BuildingData.
-                        var isNotNull1 = buildingData.Insulation;
-                        var isNotNull2 = buildingData.WindowsFrame;
-                        var isNotNull3 = buildingData.WindowsGlass;
-                        var isNotNull5 = buildingData.Ventilation;
-                        var couldBeInvalid1 = buildingData.HeatingRegime;
                         couldAssignBuildingData = true;
                     }
                     else
@@ -105,7 +91,7 @@ namespace IxdeNor.ViewModels.CALVALIX
             List<KeyValueModel> keyValueModelsForInsulation = new List<Models.CALVALIX.KeyValueModel>();
             int insulationSelectedIndex = -1;
             KeyValueModel insulationSelectedValue = null;
-            int io = 0;
+            int insulationIndex = 0;
             foreach (var insulation in insulations)
             {
                 keyValueModelsForInsulation.Add(insulation);
@@ -113,10 +99,10 @@ namespace IxdeNor.ViewModels.CALVALIX
                 // index stays -1 and nothing is preselected.
                 if (couldAssignBuildingData && insulation.Key == buildingData.Insulation)
                 {
-                    insulationSelectedIndex = io;
+                    insulationSelectedIndex = insulationIndex;
                     insulationSelectedValue = insulation;
                 }
-                ++io;
+                ++insulationIndex;
             }
 
             // Values of zero or below are passed as null, so the entry starts empty instead of
@@ -139,7 +125,7 @@ namespace IxdeNor.ViewModels.CALVALIX
             //Heating Regimes
             int heatingSelectedIndex = -1;
             KeyValueModel heatingSelectedValue = null;
-            int k = 0;
+            int heatingIndex = 0;
             List<HeatingRegime> heatingRegimes = App.Current.CALVALIXDataService.GetHeatingRegimes();
             mHeatingRegimes = heatingRegimes;
             List<KeyValueModel> keyValueModelsForHeatings = new List<KeyValueModel>();
@@ -148,10 +134,10 @@ namespace IxdeNor.ViewModels.CALVALIX
                 keyValueModelsForHeatings.Add(heatingRegime);
                 if (couldAssignBuildingData && heatingRegime.Key == buildingData.HeatingRegime)
                 {
-                    heatingSelectedIndex = k;
+                    heatingSelectedIndex = heatingIndex;
                     heatingSelectedValue = heatingRegime;
                 }
-                ++k;
+                ++heatingIndex;
             }
             // The heating, glazing and frame defaults are passed even when they are zero, so a new
             // BuildingData shows "0" in these fields.
@@ -161,7 +147,7 @@ namespace IxdeNor.ViewModels.CALVALIX
             //Window Glazing
             int windowGlazingSelectedIndex = -1;
             KeyValueModel windowGlazingSelectedValue = null;
-            int j = 0;
+            int windowGlazingIndex = 0;
             List<WindowGlazing> windowGlazings = App.Current.CALVALIXDataService.GetWindowGlazings();
             mWindowGlazing = windowGlazings;
             List<KeyValueModel> keyValueModelsForWindowGlazings = new List<KeyValueModel>();
@@ -170,10 +156,10 @@ namespace IxdeNor.ViewModels.CALVALIX
                 keyValueModelsForWindowGlazings.Add(windowGlazing);
                 if (couldAssignBuildingData && windowGlazing.Key == buildingData.WindowsGlass)
                 {
-                    windowGlazingSelectedIndex = j;
+                    windowGlazingSelectedIndex = windowGlazingIndex;
                     windowGlazingSelectedValue = windowGlazing;
                 }
-                ++j;
+                ++windowGlazingIndex;
             }
 
             windowsGlazingEntryCellViewModels = Constants.EntryViewModelsForWindowGlazings(buildingData.WindowsGlassUG.ToString());
@@ -182,7 +168,7 @@ namespace IxdeNor.ViewModels.CALVALIX
             //Window Frames
             int windowFrameSelectedIndex = -1;
             KeyValueModel windowFrameSelectedValue = null;
-            int ioi = 0;
+            int windowFrameIndex = 0;
             List<WindowFrame> windowFrames = App.Current.CALVALIXDataService.GetWindowFrames();
             mWindowFrames = windowFrames;
             List<KeyValueModel> keyValueModelsForWindowFrames = new List<KeyValueModel>();
@@ -191,10 +177,10 @@ namespace IxdeNor.ViewModels.CALVALIX
                 keyValueModelsForWindowFrames.Add(windowFrame);
                 if (couldAssignBuildingData && windowFrame.Key == buildingData.WindowsFrame)
                 {
-                    windowFrameSelectedIndex = ioi;
+                    windowFrameSelectedIndex = windowFrameIndex;
                     windowFrameSelectedValue = windowFrame;
                 }
-                ++ioi;
+                ++windowFrameIndex;
             }
             windowsFramesEntryCellViewModels = Constants.EntryViewModelsForWindowFrames(buildingData.WindowsFrameUF.ToString());
             windowFramesViewModel = new CheckboxViewModel(CALVALIXResources.SelectionTitleWindow, keyValueModelsForWindowFrames, windowsFramesEntryCellViewModels, windowFrameSelectedIndex, windowFrameSelectedValue);
@@ -202,7 +188,7 @@ namespace IxdeNor.ViewModels.CALVALIX
             //Ventilations
             int ventilationSelectedIndex = -1;
             KeyValueModel ventilationSelectedValue = null;
-            int ia = 0;
+            int ventilationIndex = 0;
             List<Ventilation> ventilations = App.Current.CALVALIXDataService.GetVentilations();
             mVentilations = ventilations;
             List<KeyValueModel> keyValueModelsForVentilations = new List<KeyValueModel>();
@@ -211,10 +197,10 @@ namespace IxdeNor.ViewModels.CALVALIX
                 keyValueModelsForVentilations.Add(ventilation);
                 if (couldAssignBuildingData && ventilation.Key == buildingData.Ventilation)
                 {
-                    ventilationSelectedIndex = ia;
+                    ventilationSelectedIndex = ventilationIndex;
                     ventilationSelectedValue = ventilation;
                 }
-                ++ia;
+                ++ventilationIndex;
             }
             ventilationViewModel = new CheckboxViewModel(CALVALIXResources.SelectionTitleVentilation, keyValueModelsForVentilations, Constants.EntryViewModelsForVentilations, ventilationSelectedIndex, ventilationSelectedValue);
 
@@ -287,7 +273,7 @@ namespace IxdeNor.ViewModels.CALVALIX
             }
         }
 
-        public CheckboxViewModel WindowGlas
+        public CheckboxViewModel WindowGlass
         {
             get
             {
@@ -332,9 +318,9 @@ namespace IxdeNor.ViewModels.CALVALIX
                     //Checks the data inside Entry cell are correct.
                     if (!ValidateEntryCells())
                     {
-                        // HandleValidationEror is async void and is not awaited, so false is
+                        // HandleValidationError is async void and is not awaited, so false is
                         // returned while its alert may still be showing.
-                        HandleValidationEror();
+                        HandleValidationError();
                         return false;
                     }
 
@@ -412,58 +398,58 @@ namespace IxdeNor.ViewModels.CALVALIX
             return true;
         }
 
-        void ResetAllEntyCellViewModelsToCorrect()
+        void ResetAllEntryCellViewModelsToCorrect()
         {
             if(insulationEntryCellViewModels != null)
             {
-                foreach(EntryCellViewModel evcm in insulationEntryCellViewModels)
+                foreach(EntryCellViewModel entryCell in insulationEntryCellViewModels)
                 {
-                    evcm.HasErrorValue1 = false;
-                    evcm.HasErrorValue2 = false;
+                    entryCell.HasErrorValue1 = false;
+                    entryCell.HasErrorValue2 = false;
                 }
             }
             if(windowsFramesEntryCellViewModels != null)
             {
-                foreach (EntryCellViewModel evcm in windowsFramesEntryCellViewModels)
+                foreach (EntryCellViewModel entryCell in windowsFramesEntryCellViewModels)
                 {
-                    evcm.HasErrorValue1 = false;
-                    evcm.HasErrorValue2 = false;
+                    entryCell.HasErrorValue1 = false;
+                    entryCell.HasErrorValue2 = false;
                 }
             }
             if(windowsGlazingEntryCellViewModels != null)
             {
-                foreach (EntryCellViewModel evcm in windowsGlazingEntryCellViewModels)
+                foreach (EntryCellViewModel entryCell in windowsGlazingEntryCellViewModels)
                 {
-                    evcm.HasErrorValue1 = false;
-                    evcm.HasErrorValue2 = false;
+                    entryCell.HasErrorValue1 = false;
+                    entryCell.HasErrorValue2 = false;
                 }
             }
             if (heatingEntryCellViewModels != null)
             {
-                foreach (EntryCellViewModel evcm in heatingEntryCellViewModels)
+                foreach (EntryCellViewModel entryCell in heatingEntryCellViewModels)
                 {
-                    evcm.HasErrorValue1 = false;
-                    evcm.HasErrorValue2 = false;
+                    entryCell.HasErrorValue1 = false;
+                    entryCell.HasErrorValue2 = false;
                 }
             }
         }
 
         /// <summary>
         /// Clears every error flag first, so only the field from the latest failure is highlighted.
-        /// The NotCompleted and EnteredInvalidNumber results use EntryFieldWithNoValue, while the
+        /// The NotCompleted and EnteredInvalidNumber results use numberOfIncorrectField, while the
         /// range results each map to a fixed cell.
         /// </summary>
-        async void HandleValidationEror()
+        async void HandleValidationError()
         {
-            ResetAllEntyCellViewModelsToCorrect();
+            ResetAllEntryCellViewModelsToCorrect();
             if(lastValidationResult == ValidationResult.NotCompleted)
             {
-                switch (EntryFieldWithNoValue){
+                switch (numberOfIncorrectField){
                     case 1:
-                        insulationEntryCellViewModels[00].HasErrorValue1 = true;
+                        insulationEntryCellViewModels[0].HasErrorValue1 = true;
                         break;
                     case 2:
-                        insulationEntryCellViewModels[00].HasErrorValue2 = true;
+                        insulationEntryCellViewModels[0].HasErrorValue2 = true;
                         break;
                     case 3:
                         insulationEntryCellViewModels[1].HasErrorValue1 = true;
@@ -500,13 +486,13 @@ namespace IxdeNor.ViewModels.CALVALIX
             }
             else if (lastValidationResult == ValidationResult.EnteredInvalidNumber)
             {
-                switch (EntryFieldWithNoValue)
+                switch (numberOfIncorrectField)
                 {
                     case 1:
-                        insulationEntryCellViewModels[00].HasErrorValue1 = true;
+                        insulationEntryCellViewModels[0].HasErrorValue1 = true;
                         break;
                     case 2:
-                        insulationEntryCellViewModels[00].HasErrorValue2 = true;
+                        insulationEntryCellViewModels[0].HasErrorValue2 = true;
                         break;
                     case 3:
                         insulationEntryCellViewModels[1].HasErrorValue1 = true;
@@ -610,8 +596,7 @@ namespace IxdeNor.ViewModels.CALVALIX
 
         public void HandleDeserializationError(object sender, Newtonsoft.Json.Serialization.ErrorEventArgs errorArgs)
         {
-            var currentError = errorArgs.ErrorContext.Error.Message;
-            Debug.WriteLine(currentError);
+            Debug.WriteLine(errorArgs.ErrorContext.Error.Message);
             // Marking the error as handled lets deserialization continue past bad members instead
             // of throwing.
             errorArgs.ErrorContext.Handled = true;
@@ -655,12 +640,12 @@ namespace IxdeNor.ViewModels.CALVALIX
         /// <summary>
         /// Validates the custom entry values and writes every selection and value into buildingData
         /// as it goes. On failure, buildingData may already hold some of the new values, and
-        /// lastValidationResult and EntryFieldWithNoValue record which check failed.
+        /// lastValidationResult and numberOfIncorrectField record which check failed.
         /// </summary>
         bool ValidateEntryCells(bool updateBuildingDataIfSucceeds = true)
         {
 
-            bool toReturnTrueOrFalse = true;
+            bool isValid = true;
             //Insulation
             float wallThicknessMin = 2f;
             float wallThicknessMax = 40f;
@@ -696,12 +681,12 @@ namespace IxdeNor.ViewModels.CALVALIX
                     // lower is read as text that isn't a number, and anything between -2 and 0 is
                     // read as an empty field. Every entry check below follows this same rule.
                     lastValidationResult = value1_Wall_converted <= -2 ? ValidationResult.EnteredInvalidNumber : ValidationResult.NotCompleted;
-                    // EntryFieldWithNoValue is a 1-based field code. 1 and 2 are the wall
+                    // numberOfIncorrectField is a 1-based field code. 1 and 2 are the wall
                     // thickness and lambda, 3 and 4 are EditCells[1], 5 and 6 are EditCells[2], 7
                     // and 8 are the roof, 9 is the frame Uf, 10 is the glazing Ug, and 11 and 12
-                    // are departure and return. HandleValidationEror maps these codes back onto
+                    // are departure and return. HandleValidationError maps these codes back onto
                     // the same cells, so the two lists must change together.
-                    EntryFieldWithNoValue = 1;
+                    numberOfIncorrectField = 1;
                     return false;
                 }
 
@@ -719,7 +704,7 @@ namespace IxdeNor.ViewModels.CALVALIX
                 if (value2_Wall_converted < 0)
                 {
                     lastValidationResult = value2_Wall_converted <= -2 ? ValidationResult.EnteredInvalidNumber : ValidationResult.NotCompleted;
-                    EntryFieldWithNoValue = 2;
+                    numberOfIncorrectField = 2;
                     return false;
                 }
 
@@ -732,49 +717,8 @@ namespace IxdeNor.ViewModels.CALVALIX
 
 
 
-                //VBK
-                EntryCellViewModel entryCell_VBK = insulationViewModel.EditCells[1];
-                string value1_VBK = entryCell_VBK.Value1;
-                string value2_VBK = entryCell_VBK.Value2;
-
-                //VBK Thickness
-                float value1_VBK_converted = Constants.EntryValueToFloat(value1_VBK, 2);
-                if (value1_VBK_converted < 0)
-                {
-                    lastValidationResult = value1_VBK_converted <= -2 ? ValidationResult.EnteredInvalidNumber : ValidationResult.NotCompleted;
-                    EntryFieldWithNoValue = 3;
-                    return false;
-                }
-
-                // EditCells[1] is labelled VBK here, but it is stored in the VBG fields and
-                // reported as VBGThicknes. HandleValidationEror flags EditCells[1] for the VBG
-                // results, so the stored field, the result and the flagged cell all agree.
-                buildingData.InsulationVBGThickness = (int)value1_VBK_converted;
-                if (buildingData.InsulationVBGThickness < wallThicknessMin || buildingData.InsulationVBGThickness > wallThicknessMax)
-                {
-                    lastValidationResult = ValidationResult.VBGThicknes;
-                    return false;
-                }
-
-                //VBK Lambda
-                float value2_VBK_converted = Constants.EntryValueToFloat(value2_VBK, 2);
-                if (value2_VBK_converted < 0)
-                {
-                    lastValidationResult = value2_VBK_converted <= -2 ? ValidationResult.EnteredInvalidNumber : ValidationResult.NotCompleted;
-                    EntryFieldWithNoValue = 4;
-                    return false;
-                }
-
-                buildingData.InsulationVBGLambda = value2_VBK_converted;
-                if (buildingData.InsulationVBGLambda < wallLambdaMin || buildingData.InsulationVBGLambda > wallLambdaMax)
-                {
-                    lastValidationResult = ValidationResult.VBGLambda;
-                    return false;
-                }
-
-
                 //VBG
-                EntryCellViewModel entryCell_VBG = insulationViewModel.EditCells[2];
+                EntryCellViewModel entryCell_VBG = insulationViewModel.EditCells[1];
                 string value1_VBG = entryCell_VBG.Value1;
                 string value2_VBG = entryCell_VBG.Value2;
 
@@ -783,18 +727,17 @@ namespace IxdeNor.ViewModels.CALVALIX
                 if (value1_VBG_converted < 0)
                 {
                     lastValidationResult = value1_VBG_converted <= -2 ? ValidationResult.EnteredInvalidNumber : ValidationResult.NotCompleted;
-                    EntryFieldWithNoValue = 5;
+                    numberOfIncorrectField = 3;
                     return false;
                 }
 
-                // EditCells[2] is stored in the VBK fields, mirroring the swap on EditCells[1].
-                // The constructor passes the VBK defaults before the VBG defaults into
-                // EntryViewModelsForInsulations, so the order of those constructor arguments and
-                // these stores must stay in step.
-                buildingData.InsulationVBKThickness = (int)value1_VBG_converted;
-                if (buildingData.InsulationVBKThickness < wallThicknessMin || buildingData.InsulationVBKThickness > wallThicknessMax)
+                // EditCells[1] is the VBG cell (EntryViewModelsForInsulations). HandleValidationError
+                // flags EditCells[1] for the VBG results, so the stored field, the result and the
+                // flagged cell all agree.
+                buildingData.InsulationVBGThickness = (int)value1_VBG_converted;
+                if (buildingData.InsulationVBGThickness < wallThicknessMin || buildingData.InsulationVBGThickness > wallThicknessMax)
                 {
-                    lastValidationResult = ValidationResult.VBKThickness;
+                    lastValidationResult = ValidationResult.VBGThicknes;
                     return false;
                 }
 
@@ -803,11 +746,52 @@ namespace IxdeNor.ViewModels.CALVALIX
                 if (value2_VBG_converted < 0)
                 {
                     lastValidationResult = value2_VBG_converted <= -2 ? ValidationResult.EnteredInvalidNumber : ValidationResult.NotCompleted;
-                    EntryFieldWithNoValue = 6;
+                    numberOfIncorrectField = 4;
                     return false;
                 }
 
-                buildingData.InsulationVBKLambda = value2_VBG_converted;
+                buildingData.InsulationVBGLambda = value2_VBG_converted;
+                if (buildingData.InsulationVBGLambda < wallLambdaMin || buildingData.InsulationVBGLambda > wallLambdaMax)
+                {
+                    lastValidationResult = ValidationResult.VBGLambda;
+                    return false;
+                }
+
+
+                //VBK
+                EntryCellViewModel entryCell_VBK = insulationViewModel.EditCells[2];
+                string value1_VBK = entryCell_VBK.Value1;
+                string value2_VBK = entryCell_VBK.Value2;
+
+                //VBK Thickness
+                float value1_VBK_converted = Constants.EntryValueToFloat(value1_VBK, 2);
+                if (value1_VBK_converted < 0)
+                {
+                    lastValidationResult = value1_VBK_converted <= -2 ? ValidationResult.EnteredInvalidNumber : ValidationResult.NotCompleted;
+                    numberOfIncorrectField = 5;
+                    return false;
+                }
+
+                // EditCells[2] is the VBK cell. The constructor passes the VBK defaults before the
+                // VBG defaults into EntryViewModelsForInsulations, so the order of those constructor
+                // arguments and these stores must stay in step.
+                buildingData.InsulationVBKThickness = (int)value1_VBK_converted;
+                if (buildingData.InsulationVBKThickness < wallThicknessMin || buildingData.InsulationVBKThickness > wallThicknessMax)
+                {
+                    lastValidationResult = ValidationResult.VBKThickness;
+                    return false;
+                }
+
+                //VBK Lambda
+                float value2_VBK_converted = Constants.EntryValueToFloat(value2_VBK, 2);
+                if (value2_VBK_converted < 0)
+                {
+                    lastValidationResult = value2_VBK_converted <= -2 ? ValidationResult.EnteredInvalidNumber : ValidationResult.NotCompleted;
+                    numberOfIncorrectField = 6;
+                    return false;
+                }
+
+                buildingData.InsulationVBKLambda = value2_VBK_converted;
                 if (buildingData.InsulationVBKLambda < wallLambdaMin || buildingData.InsulationVBKLambda > wallLambdaMax)
                 {
                     lastValidationResult = ValidationResult.VBKLambda;
@@ -825,7 +809,7 @@ namespace IxdeNor.ViewModels.CALVALIX
                 if (value1_Roof_converted < 0)
                 {
                     lastValidationResult = value1_Roof_converted <= -2 ? ValidationResult.EnteredInvalidNumber : ValidationResult.NotCompleted;
-                    EntryFieldWithNoValue = 7;
+                    numberOfIncorrectField = 7;
                     return false;
                 }
 
@@ -841,11 +825,11 @@ namespace IxdeNor.ViewModels.CALVALIX
                 if (value2_Roof_converted < 0)
                 {
                     lastValidationResult = value2_Roof_converted <= -2 ? ValidationResult.EnteredInvalidNumber : ValidationResult.NotCompleted;
-                    EntryFieldWithNoValue = 8;
+                    numberOfIncorrectField = 8;
                     // Unlike the other fields, an unusable roof lambda does not return at once.
                     // The result is left as false and the window, ventilation and heating keys are
                     // still written to buildingData before returning.
-                    toReturnTrueOrFalse = false;
+                    isValid = false;
                 }
                 else
                 {
@@ -875,7 +859,7 @@ namespace IxdeNor.ViewModels.CALVALIX
                 if (value1_WindowFrame_converted < 0)
                 {
                     lastValidationResult = value1_WindowFrame_converted <= -2 ? ValidationResult.EnteredInvalidNumber : ValidationResult.NotCompleted;
-                    EntryFieldWithNoValue = 9;
+                    numberOfIncorrectField = 9;
                     return false;
                 }
 
@@ -908,7 +892,7 @@ namespace IxdeNor.ViewModels.CALVALIX
                 if (value1_WindowGlass_converted < 0)
                 {
                     lastValidationResult = value1_WindowGlass_converted <= -2 ? ValidationResult.EnteredInvalidNumber : ValidationResult.NotCompleted;
-                    EntryFieldWithNoValue = 10;
+                    numberOfIncorrectField = 10;
                     return false;
                 }
 
@@ -948,7 +932,7 @@ namespace IxdeNor.ViewModels.CALVALIX
                 if (departureValue_converted < 0)
                 {
                     lastValidationResult = departureValue_converted <= -2 ? ValidationResult.EnteredInvalidNumber : ValidationResult.NotCompleted;
-                    EntryFieldWithNoValue = 11;
+                    numberOfIncorrectField = 11;
                     return false;
                 }
 
@@ -964,7 +948,7 @@ namespace IxdeNor.ViewModels.CALVALIX
                 if (returnValue_converted < 0)
                 {
                     lastValidationResult = returnValue_converted <= -2 ? ValidationResult.EnteredInvalidNumber : ValidationResult.NotCompleted;
-                    EntryFieldWithNoValue = 12;
+                    numberOfIncorrectField = 12;
                     return false;
                 }
 
@@ -985,40 +969,40 @@ namespace IxdeNor.ViewModels.CALVALIX
             else
             {
                 buildingData.HeatingRegime = mHeatingRegimes[heatingViewModel.GetSelectedViewModelIndex()].Key;
-                int departue = 0;
-                int ret = 0;
+                int departureTemperature = 0;
+                int returnTemperature = 0;
                 // Preset regime keys fill in fixed departure and return temperatures. Keys 1 to 4
                 // give 75/65, 70/55, 55/45 and 45/35, and any other key falls back to 70/55.
                 switch (buildingData.HeatingRegime)
                 {
                     case 1:
-                        departue = 75;
-                        ret = 65;
+                        departureTemperature = 75;
+                        returnTemperature = 65;
                         break;
                     case 2:
-                        departue = 70;
-                        ret = 55;
+                        departureTemperature = 70;
+                        returnTemperature = 55;
                         break;
                     case 3:
-                        departue = 55;
-                        ret = 45;
+                        departureTemperature = 55;
+                        returnTemperature = 45;
                         break;
                     case 4:
-                        departue = 45;
-                        ret = 35;
+                        departureTemperature = 45;
+                        returnTemperature = 35;
                         break;
                     default:
-                        departue = 70;
-                        ret = 55;
+                        departureTemperature = 70;
+                        returnTemperature = 55;
                         break;
                 }
 
-                buildingData.DepartureTemperature = departue;
-                buildingData.ReturnTemperature = ret;
+                buildingData.DepartureTemperature = departureTemperature;
+                buildingData.ReturnTemperature = returnTemperature;
 
             }
 
-            return toReturnTrueOrFalse;
+            return isValid;
         }
 
     }

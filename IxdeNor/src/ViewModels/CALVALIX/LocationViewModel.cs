@@ -48,7 +48,7 @@ namespace IxdeNor.ViewModels.CALVALIX
         /// regions, region names, preselected region index, and the region list for each country by
         /// index.
         /// </summary>
-        Tuple<List<Models.CALVALIX.Country>, List<string>, int, List<Region>, List<string>, int, List<List<Region>>> countriesAndCities;
+        Tuple<List<Models.CALVALIX.Country>, List<string>, int, List<Region>, List<string>, int, List<List<Region>>> countriesAndRegions;
         int indexOfSelectedCountry;
         int indexOfSelectedRegion;
 
@@ -61,19 +61,19 @@ namespace IxdeNor.ViewModels.CALVALIX
             TabManager.FirstTab = this;
             clickedNextCommand = new Command(ClickedNext);
 
-            countriesAndCities = App.Current.CALVALIXDataService.GetCountriesAndRegions();
+            countriesAndRegions = App.Current.CALVALIXDataService.GetCountriesAndRegions();
 
-            indexOfSelectedCountry = countriesAndCities.Item3;
-            indexOfSelectedRegion = countriesAndCities.Item6;
+            indexOfSelectedCountry = countriesAndRegions.Item3;
+            indexOfSelectedRegion = countriesAndRegions.Item6;
 
-            countrySelectCell = new PickerCellViewModel(CALVALIXResources.Country, countriesAndCities.Item3, countriesAndCities.Item2, CountryPickerChanged);
+            countrySelectCell = new PickerCellViewModel(CALVALIXResources.Country, countriesAndRegions.Item3, countriesAndRegions.Item2, CountryPickerChanged);
 
             // A preselected region index of -1 or 0 leaves the region cell without an initial
             // list.
-            var innerList = countriesAndCities.Item6 == -1 || countriesAndCities.Item6 == 0 ? null : countriesAndCities.Item5[countriesAndCities.Item6];
+            var selectedRegionName = countriesAndRegions.Item6 == -1 || countriesAndRegions.Item6 == 0 ? null : countriesAndRegions.Item5[countriesAndRegions.Item6];
             string placeholderValue = GetSelectCityOrRegionName(indexOfSelectedCountry);
             string title = GetCityOrRegionName(indexOfSelectedCountry);
-            citySelectCell = new TitleSubtitleViewModel(title, placeholderValue, innerList, OnRegionTapped, countriesAndCities.Item5 != null && countriesAndCities.Item5.Count != 0);
+            citySelectCell = new TitleSubtitleViewModel(title, placeholderValue, selectedRegionName, OnRegionTapped, countriesAndRegions.Item5 != null && countriesAndRegions.Item5.Count != 0);
             OnPropertyChanged("CountrySelectCell");
             OnPropertyChanged("CitySelectCell");
 
@@ -81,8 +81,8 @@ namespace IxdeNor.ViewModels.CALVALIX
             // match the preselected country.
             CountryPickerChanged(indexOfSelectedCountry);
             // The country change clears the region, so a saved one is picked again.
-            if (countriesAndCities.Item6 >= 0 && countriesAndCities.Item5.Count > 0)
-                RegionPickerChanged(countriesAndCities.Item5[countriesAndCities.Item6]);
+            if (countriesAndRegions.Item6 >= 0 && countriesAndRegions.Item5.Count > 0)
+                RegionPickerChanged(countriesAndRegions.Item5[countriesAndRegions.Item6]);
 
         }
 
@@ -102,12 +102,12 @@ namespace IxdeNor.ViewModels.CALVALIX
         /// </summary>
         public void Reset()
         {
-            countriesAndCities = App.Current.CALVALIXDataService.GetCountriesAndRegions();
+            countriesAndRegions = App.Current.CALVALIXDataService.GetCountriesAndRegions();
 
-            indexOfSelectedCountry = countriesAndCities.Item3;
-            indexOfSelectedRegion = countriesAndCities.Item6;
+            indexOfSelectedCountry = countriesAndRegions.Item3;
+            indexOfSelectedRegion = countriesAndRegions.Item6;
 
-            countrySelectCell.UpdatePicker(countriesAndCities.Item3, countriesAndCities.Item2);
+            countrySelectCell.UpdatePicker(countriesAndRegions.Item3, countriesAndRegions.Item2);
         }
 
         public ICommand ClickedNextCommand { get { return clickedNextCommand; } }
@@ -131,7 +131,7 @@ namespace IxdeNor.ViewModels.CALVALIX
             }
             indexOfSelectedCountry = index;
             // Item7 must hold one entry per country picker index, or this throws.
-            var regions = countriesAndCities.Item7[index];
+            var regions = countriesAndRegions.Item7[index];
             if (regions == null || regions.Count() == 0)
             {
                 regions = new List<Region>();
@@ -175,24 +175,24 @@ namespace IxdeNor.ViewModels.CALVALIX
         {
             if (regionName == null)
                 return;
-            List<Region> regions = countriesAndCities.Item7[indexOfSelectedCountry];
+            List<Region> regions = countriesAndRegions.Item7[indexOfSelectedCountry];
             if (regions == null)
             {
                 regions = new List<Region>();
             }
 
             // An unmatched name falls back to the first region.
-            int i = 0;
+            int regionIndex = 0;
             for (int j = 0; j < regions.Count; j++)
             {
                 if (regions[j].Value.Equals(regionName))
                 {
-                    i = j;
+                    regionIndex = j;
                     break;
                 }
             }
 
-            indexOfSelectedRegion = i;
+            indexOfSelectedRegion = regionIndex;
 
             if (citySelectCell != null)
             {
@@ -208,7 +208,7 @@ namespace IxdeNor.ViewModels.CALVALIX
         /// </summary>
         public void OnRegionTapped()
         {
-            var regions = countriesAndCities.Item7[indexOfSelectedCountry];
+            var regions = countriesAndRegions.Item7[indexOfSelectedCountry];
             if (regions == null)
             {
                 regions = new List<Region>();
@@ -356,7 +356,7 @@ namespace IxdeNor.ViewModels.CALVALIX
                 return false;
             }
 
-            var regions = countriesAndCities.Item7[indexOfSelectedCountry];
+            var regions = countriesAndRegions.Item7[indexOfSelectedCountry];
 
             // A country with regions needs an explicit region choice before moving on.
             if (regions != null && regions.Count > 0 && indexOfSelectedRegion == -1)
@@ -370,7 +370,7 @@ namespace IxdeNor.ViewModels.CALVALIX
             if (indexOfSelectedRegion == -1)
                 indexOfSelectedRegion = 0;
 
-            var country = countriesAndCities.Item1[indexOfSelectedCountry];
+            var country = countriesAndRegions.Item1[indexOfSelectedCountry];
             int countryKey = country.Key;
             int regionKey = 0;
             // The key is read from the country's own Regions, so it must list regions in the same

@@ -77,16 +77,16 @@ namespace IxdeNor.ViewModels.CALVALIX
         /// </summary>
         async void OnTapped(object s)
         {
-            var a = (string)s;
-            if (a == "Tab0")
+            var tabName = (string)s;
+            if (tabName == "Tab0")
             {
                 await TabManager.SetSelectedTab(0, true);
             }
-            else if (a == "Tab1")
+            else if (tabName == "Tab1")
             {
                 await TabManager.SetSelectedTab(1, true);
             }
-            else if (a == "Tab2")
+            else if (tabName == "Tab2")
             {
                 await TabManager.SetSelectedTab(2, true);
             }

@@ -92,7 +92,7 @@ namespace IxdeNor.Models.CALVALIX
         /// platform.
         /// </summary>
         [JsonIgnore]
-        public string ContentValueFontFamily { get => (this.Height == -1) ? (Device.RuntimePlatform == "Android" ? Constants.BoldFontAndroid : Constants.BoldFontiOS) : (Device.RuntimePlatform == "Android" ? Constants.RegularFontAndroid : Constants.RegularFontiOS); }
+        public string ContentValueFontFamily { get => (this.Height == -1) ? (Device.RuntimePlatform == Device.Android ? Constants.BoldFontAndroid : Constants.BoldFontiOS) : (Device.RuntimePlatform == Device.Android ? Constants.RegularFontAndroid : Constants.RegularFontiOS); }
 
         public void TappedCell()
         {

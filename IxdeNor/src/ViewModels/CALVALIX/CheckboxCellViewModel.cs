@@ -16,11 +16,11 @@ namespace IxdeNor.ViewModels.CALVALIX
         public delegate void CheckboxHandler(KeyValueModel model, bool on);
         public event CheckboxHandler OnCheckChanged;
 
-        public CheckboxCellViewModel(KeyValueModel _model, bool _isChecked = false, CheckboxHandler _oncheckchanded = null)
+        public CheckboxCellViewModel(KeyValueModel _model, bool _isChecked = false, CheckboxHandler _onCheckChanged = null)
         {
             model = _model;
 
-            OnCheckChanged = _oncheckchanded;
+            OnCheckChanged = _onCheckChanged;
 
             titleText = _model.Value;
 

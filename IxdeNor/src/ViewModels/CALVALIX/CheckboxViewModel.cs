@@ -23,7 +23,7 @@ namespace IxdeNor.ViewModels.CALVALIX
         /// </summary>
         int indexToSetAfterBinded = -1;
         bool optionWithEntriesHasBeenSelected = false;
-        int selectedViewModel = -1;
+        int selectedIndex = -1;
         public List<CheckboxCellViewModel> CheckBoxCellViewModels = new List<CheckboxCellViewModel>();
 
         public CheckboxViewModel(string _title, List<KeyValueModel> _options, List<EntryCellViewModel> _editCells = null, int _selectedIndex = -1, KeyValueModel _selectedKeyValueModel = null, CheckBoxSelectionChangedHandler _onCheckBoxChanged = null)
@@ -36,7 +36,7 @@ namespace IxdeNor.ViewModels.CALVALIX
             Options = _options;
             TitleText = _title;
             EditCells = _editCells;
-            selectedViewModel = _selectedIndex;
+            selectedIndex = _selectedIndex;
             selectedKeyValueModel = _selectedKeyValueModel;
 
             // Selecting the last option means the option with entries. For example, with 3
@@ -90,16 +90,16 @@ namespace IxdeNor.ViewModels.CALVALIX
             {
                 // IndexOf uses the equality of KeyValueModel. A model not found in Options leaves
                 // every row as it is.
-                selectedViewModel = Options.IndexOf(model);
-                if (selectedViewModel != -1)
+                selectedIndex = Options.IndexOf(model);
+                if (selectedIndex != -1)
                 {
                     int index = 0;
                     foreach (CheckboxCellViewModel cell in CheckBoxCellViewModels)
                     {
-                        if (index == selectedViewModel)
+                        if (index == selectedIndex)
                         {
                             cell.SetIsCheckedWithoutCallingOnCheckChanged(true);
-                            if (EditCells != null && EditCells.Count > 0 && selectedViewModel == CheckBoxCellViewModels.Count - 1)
+                            if (EditCells != null && EditCells.Count > 0 && selectedIndex == CheckBoxCellViewModels.Count - 1)
                             {
                                 optionWithEntriesHasBeenSelected = true;
                             }
@@ -127,7 +127,7 @@ namespace IxdeNor.ViewModels.CALVALIX
         {
             if (CheckBoxCellViewModels != null && index >= 0 && index < CheckBoxCellViewModels.Count)
             {
-                selectedViewModel = index;
+                selectedIndex = index;
                 int i = 0;
                 foreach (CheckboxCellViewModel cell in CheckBoxCellViewModels)
                 {
@@ -155,13 +155,13 @@ namespace IxdeNor.ViewModels.CALVALIX
             }
             else
             {
-                selectedViewModel = index;
+                selectedIndex = index;
             }
         }
 
         public int GetSelectedViewModelIndex()
         {
-            return selectedViewModel;
+            return selectedIndex;
         }
     }
 }

@@ -29,7 +29,7 @@ namespace IxdeNor.ViewModels.CALVALIX
         /// options selected at index 0 below.
         /// </summary>
         string previousFilterPositionString = "h";
-        string previousRadiatorPositionString = "w";
+        string previousFilterRadiatorTypeString = "w";
         string filterPositionString = "h";
         string filterRadiatorTypeString = "w";
         string roomTypeName;
@@ -37,10 +37,10 @@ namespace IxdeNor.ViewModels.CALVALIX
         CheckboxViewModel filterPosition;
         CheckboxViewModel filterRadiatorType;
 
-        public CollectionsViewModel(RoomData _room, string _heatrequirementText, bool isCollections = true)
+        public CollectionsViewModel(RoomData _room, string _heatRequirementText, bool isCollections = true)
         {
             room = _room;
-            heatRequirementText = _heatrequirementText;
+            heatRequirementText = _heatRequirementText;
 
             SetRoomTypeName();
 
@@ -62,7 +62,7 @@ namespace IxdeNor.ViewModels.CALVALIX
             {
                 // The old codes are kept so a failed fetch can restore the checkboxes.
                 previousFilterPositionString = filterPositionString;
-                previousRadiatorPositionString = filterRadiatorTypeString;
+                previousFilterRadiatorTypeString = filterRadiatorTypeString;
                 if (keyValueModel.Value.Equals(CALVALIXResources.Horizontal))
                 {
                     filterPositionString = "h";
@@ -98,14 +98,12 @@ namespace IxdeNor.ViewModels.CALVALIX
 
         private async void OnTappedBack()
         {
-            bool _backButtonPressed = false;
-            var result = await SaveAndPop(_backButtonPressed);
+            await SaveAndPop(false);
         }
 
         private async void OnSavePressed()
         {
-            bool _backButtonPressed = false;
-            var result = await SaveAndPop(_backButtonPressed);
+            await SaveAndPop(false);
         }
 
         /// <summary>
@@ -140,11 +138,11 @@ namespace IxdeNor.ViewModels.CALVALIX
                     {
                         filterPosition.SetSelectedIndex(1);
                     }
-                    if (previousRadiatorPositionString.Equals("w"))
+                    if (previousFilterRadiatorTypeString.Equals("w"))
                     {
                         filterRadiatorType.SetSelectedIndex(0);
                     }
-                    else if (previousRadiatorPositionString.Equals("e"))
+                    else if (previousFilterRadiatorTypeString.Equals("e"))
                     {
                         filterRadiatorType.SetSelectedIndex(1);
                     }
@@ -207,13 +205,13 @@ namespace IxdeNor.ViewModels.CALVALIX
                 roomTypeName = "";
                 return;
             }
-            List<KeyValueModel> roomType = roomTypes.Where(x => x.Key == room.RoomType).ToList();
-            if (roomType == null || roomType.Count() == 0)
+            List<KeyValueModel> matchingRoomTypes = roomTypes.Where(x => x.Key == room.RoomType).ToList();
+            if (matchingRoomTypes == null || matchingRoomTypes.Count() == 0)
             {
                 roomTypeName = "";
                 return;
             }
-            roomTypeName = roomType[0].Value;
+            roomTypeName = matchingRoomTypes[0].Value;
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace IxdeNor.ViewModels.CALVALIX
         /// </summary>
         async void TappedClose()
         {
-            if (Device.RuntimePlatform == "Android" && !isClosing)
+            if (Device.RuntimePlatform == Device.Android && !isClosing)
             {
                 isClosing = true;
                 await Task.Delay(250);

@@ -122,7 +122,7 @@ namespace IxdeNor.ViewModels.CALVALIX
                 }
                 else
                 {
-                    if (Device.RuntimePlatform == "Android")
+                    if (Device.RuntimePlatform == Device.Android)
                     {
                         await Task.Delay(300);
                     }
@@ -195,7 +195,7 @@ namespace IxdeNor.ViewModels.CALVALIX
         /// </summary>
         public async void SaveAndPop(bool backButtonPressed = false)
         {
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 await Task.Delay(300);
             }

@@ -18,11 +18,11 @@ namespace IxdeNor.ViewModels.CALVALIX
 			isLeft = _isLeft;
 			OnSelectedProductFamily = _onSelectedProductFamily;
 			ProductFamily = _productFamily;
-			tappedCommand = new Command(new Action(OnTapped));
-			UpdateCollectionSelection();
+			tappedCommand = new Command(OnTapped);
+			UpdateProductFamilySelection();
 		}
 
-		public void UpdateCollectionSelection()
+		public void UpdateProductFamilySelection()
 		{
 			OnPropertyChanged("CheckboxIcon");
 			OnPropertyChanged("ContentBackgroundColor");

@@ -16,7 +16,7 @@ namespace IxdeNor.ViewModels.CALVALIX
 	{
 		private string previousFilterPositionString = "h";
 
-		private string previousRadiatorPositionString = "w";
+		private string previousFilterRadiatorTypeString = "w";
 
 		/// <summary>
 		/// Position filter codes are "h" or "v"; type codes are "w", "e" or "m". Any other position
@@ -27,42 +27,42 @@ namespace IxdeNor.ViewModels.CALVALIX
 			room = _room;
 			heatRequirementText = _heatRequirementText;
 			filterPositionString = _filterPositionString;
-			filterRadiatorString = _filterRadiatorTypeString;
+			filterRadiatorTypeString = _filterRadiatorTypeString;
 			// The previous filters start equal to the current ones, so a failed first fetch
 			// restores the same selection.
 			previousFilterPositionString = _filterPositionString;
-			previousRadiatorPositionString = _filterRadiatorTypeString;
+			previousFilterRadiatorTypeString = _filterRadiatorTypeString;
 			Collection = _selectedCollection;
-			roomTypeName = _selectedCollection.Name;
-			tappedBack = new Command(new Action(OnTappedBack));
-			int selectedIndex = 0;
-			int selectedIndex2 = 0;
-			string selectedString = "h";
-			string selectedString2 = "w";
+			collectionName = _selectedCollection.Name;
+			tappedBack = new Command(OnTappedBack);
+			int selectedPositionIndex = 0;
+			int selectedRadiatorTypeIndex = 0;
+			string selectedPositionText = "h";
+			string selectedRadiatorTypeText = "w";
 			if (filterPositionString.Equals("h"))
 			{
-				selectedIndex = 0;
-				selectedString = CALVALIXResources.Horizontal;
+				selectedPositionIndex = 0;
+				selectedPositionText = CALVALIXResources.Horizontal;
 			}
 			else
 			{
-				selectedIndex = 1;
-				selectedString = CALVALIXResources.Vertical;
+				selectedPositionIndex = 1;
+				selectedPositionText = CALVALIXResources.Vertical;
 			}
-			if (filterRadiatorString.Equals("w"))
+			if (filterRadiatorTypeString.Equals("w"))
 			{
-				selectedIndex2 = 0;
-				selectedString2 = CALVALIXResources.Water;
+				selectedRadiatorTypeIndex = 0;
+				selectedRadiatorTypeText = CALVALIXResources.Water;
 			}
-			else if (filterRadiatorString.Equals("e"))
+			else if (filterRadiatorTypeString.Equals("e"))
 			{
-				selectedIndex2 = 1;
-				selectedString2 = CALVALIXResources.Electricity;
+				selectedRadiatorTypeIndex = 1;
+				selectedRadiatorTypeText = CALVALIXResources.Electricity;
 			}
 			else
 			{
-				selectedIndex2 = 2;
-				selectedString2 = CALVALIXResources.Mixed;
+				selectedRadiatorTypeIndex = 2;
+				selectedRadiatorTypeText = CALVALIXResources.Mixed;
 			}
 			filterPosition = new CheckboxViewModel(CALVALIXResources.Position, new List<KeyValueModel>
 			{
@@ -76,11 +76,11 @@ namespace IxdeNor.ViewModels.CALVALIX
 					Key = 2,
 					Value = CALVALIXResources.Vertical
 				}
-			}, null, selectedIndex, new KeyValueModel
+			}, null, selectedPositionIndex, new KeyValueModel
 			{
-				Key = selectedIndex,
-				Value = selectedString
-			}, new CheckboxViewModel.CheckBoxSelectionChangedHandler(CheckBoxSelectionDidChange));
+				Key = selectedPositionIndex,
+				Value = selectedPositionText
+			}, CheckBoxSelectionDidChange);
 			filterRadiatorType = new CheckboxViewModel(CALVALIXResources.RadiatorType, new List<KeyValueModel>
 			{
 				new KeyValueModel
@@ -98,11 +98,11 @@ namespace IxdeNor.ViewModels.CALVALIX
 					Key = 3,
 					Value = CALVALIXResources.Mixed
 				}
-			}, null, selectedIndex2, new KeyValueModel
+			}, null, selectedRadiatorTypeIndex, new KeyValueModel
 			{
-				Key = selectedIndex2,
-				Value = selectedString2
-			}, new CheckboxViewModel.CheckBoxSelectionChangedHandler(CheckBoxSelectionDidChange));
+				Key = selectedRadiatorTypeIndex,
+				Value = selectedRadiatorTypeText
+			}, CheckBoxSelectionDidChange);
 			FetchProductFamilies();
 		}
 
@@ -113,7 +113,7 @@ namespace IxdeNor.ViewModels.CALVALIX
 				// The last working filters are saved before they change, so a failed fetch can put
 				// the checkboxes back.
 				previousFilterPositionString = filterPositionString;
-				previousRadiatorPositionString = filterRadiatorString;
+				previousFilterRadiatorTypeString = filterRadiatorTypeString;
 				// Options are matched by their localized label, so both checkbox groups share this
 				// one handler.
 				if (keyValueModel.Value.Equals(CALVALIXResources.Horizontal))
@@ -126,15 +126,15 @@ namespace IxdeNor.ViewModels.CALVALIX
 				}
 				else if (keyValueModel.Value.Equals(CALVALIXResources.Water))
 				{
-					filterRadiatorString = "w";
+					filterRadiatorTypeString = "w";
 				}
 				else if (keyValueModel.Value.Equals(CALVALIXResources.Electricity))
 				{
-					filterRadiatorString = "e";
+					filterRadiatorTypeString = "e";
 				}
 				else if (keyValueModel.Value.Equals(CALVALIXResources.Mixed))
 				{
-					filterRadiatorString = "m";
+					filterRadiatorTypeString = "m";
 				}
 				FetchProductFamilies();
 			}
@@ -147,9 +147,9 @@ namespace IxdeNor.ViewModels.CALVALIX
 		private async void FetchProductFamilies()
 		{
 			UserDialogs.Instance.ShowLoading(CALVALIXResources.ConnectingToServer, null);
-			List<Models.CALVALIX.ProductFamily> list = await App.Current.CALVALIXApiService.GetProductFamilies(Collection.Id, filterPositionString, filterRadiatorString);
+			List<Models.CALVALIX.ProductFamily> productFamilies = await App.Current.CALVALIXApiService.GetProductFamilies(Collection.Id, filterPositionString, filterRadiatorTypeString);
 			UserDialogs.Instance.HideLoading();
-			if (list == null)
+			if (productFamilies == null)
 			{
 				await App.Current.MainPage.DisplayAlert(CALVALIXResources.ConnectingToServerFailedTitle, CALVALIXResources.ConnectingToServerFailedMessage, null, CALVALIXResources.OK);
 				// If nothing has ever loaded, the screen is closed. The update callback is cleared
@@ -170,11 +170,11 @@ namespace IxdeNor.ViewModels.CALVALIX
 				{
 					filterPosition.SetSelectedIndex(1);
 				}
-				if (previousRadiatorPositionString.Equals("w"))
+				if (previousFilterRadiatorTypeString.Equals("w"))
 				{
 					filterRadiatorType.SetSelectedIndex(0);
 				}
-				else if (previousRadiatorPositionString.Equals("e"))
+				else if (previousFilterRadiatorTypeString.Equals("e"))
 				{
 					filterRadiatorType.SetSelectedIndex(1);
 				}
@@ -185,9 +185,9 @@ namespace IxdeNor.ViewModels.CALVALIX
 			}
 			// From here on, a failed fetch keeps the screen open.
 			haveResults = true;
-			if (list != null)
+			if (productFamilies != null)
 			{
-				AvailableProductFamilies = list;
+				AvailableProductFamilies = productFamilies;
 			}
 			Action onUpdateProductFamilies = OnUpdateProductFamilies;
 			if (onUpdateProductFamilies == null)
@@ -252,7 +252,7 @@ namespace IxdeNor.ViewModels.CALVALIX
 		{
 			get
 			{
-				return string.Format(CALVALIXResources.CollectionsDescription, roomTypeName);
+				return string.Format(CALVALIXResources.CollectionsDescription, collectionName);
 			}
 		}
 
@@ -286,7 +286,7 @@ namespace IxdeNor.ViewModels.CALVALIX
 
 		private ICommand tappedBack;
 
-		private string roomTypeName;
+		private string collectionName;
 
 		public List<Models.CALVALIX.ProductFamily> AvailableProductFamilies;
 
@@ -306,6 +306,6 @@ namespace IxdeNor.ViewModels.CALVALIX
 
 		private string filterPositionString = "h";
 
-		private string filterRadiatorString = "w";
+		private string filterRadiatorTypeString = "w";
 	}
 }

@@ -27,10 +27,10 @@ namespace IxdeNor.ViewModels.CALVALIX
 				textRight = _radiator.Power.ToString();
 			}
 			OnRadiatorSelected = _onRadiatorSelected;
-			tappedCommand = new Command(new Action(TappedButton));
+			tappedCommand = new Command(TappedButton);
 			if (_radiator != null && _radiator.Accessories != null && _radiator.Accessories.Count > 0)
 			{
-				tappedShowAccessories = new Command(new Action(ShowAccessories));
+				tappedShowAccessories = new Command(ShowAccessories);
 			}
 		}
 

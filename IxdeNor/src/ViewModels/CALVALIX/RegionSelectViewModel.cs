@@ -28,7 +28,7 @@ namespace IxdeNor.ViewModels.CALVALIX
 			}
 			selectedIndex = _selectedIndex;
 			onRegionSelected = _onRegionSelected;
-			tappedBack = new Command(new Action(TappedBackPressed));
+			tappedBack = new Command(TappedBackPressed);
 			SetupRegionSelectViewModels(_regionList, null);
 		}
 
@@ -47,8 +47,8 @@ namespace IxdeNor.ViewModels.CALVALIX
 			{
 				filterString = RemovePunctuations(filterString);
 			}
-			List<CheckboxViewCellViewModel> list = new List<CheckboxViewCellViewModel>();
-			List<CheckboxViewCellViewModel> list2 = new List<CheckboxViewCellViewModel>();
+			List<CheckboxViewCellViewModel> cells = new List<CheckboxViewCellViewModel>();
+			List<CheckboxViewCellViewModel> containsMatches = new List<CheckboxViewCellViewModel>();
 			if (regions != null)
 			{
 				for (int i = 0; i < regions.Count; i++)
@@ -57,34 +57,34 @@ namespace IxdeNor.ViewModels.CALVALIX
 					if (!string.IsNullOrEmpty(filterString))
 					{
 						// Both sides are normalized, so "Sao-Paulo" matches a search for "são pa".
-						int num = RemovePunctuations(regionString).IndexOf(filterString);
-						if (num > -1)
+						int matchIndex = RemovePunctuations(regionString).IndexOf(filterString);
+						if (matchIndex > -1)
 						{
-							// Cells keep their index in the full list, not their position in the
-							// filtered list, so selection keeps working after filtering.
-							bool selected = selectedIndex != -1 && i == selectedIndex;
-							CheckboxViewCellViewModel item = new CheckboxViewCellViewModel(regionString, i, selected, new CheckboxViewCellViewModel.CheckBoxViewCellSelected(SelectedRegion));
-							if (num == 0)
+							// Cells keep their index in the full cells, not their position in the
+							// filtered cells, so selection keeps working after filtering.
+							bool isSelected = selectedIndex != -1 && i == selectedIndex;
+							CheckboxViewCellViewModel cell = new CheckboxViewCellViewModel(regionString, i, isSelected, SelectedRegion);
+							if (matchIndex == 0)
 							{
-								list.Add(item);
+								cells.Add(cell);
 							}
 							else
 							{
-								list2.Add(item);
+								containsMatches.Add(cell);
 							}
 						}
 					}
 					else
 					{
-						bool selected2 = selectedIndex != -1 && i == selectedIndex;
-						CheckboxViewCellViewModel item2 = new CheckboxViewCellViewModel(regionString, i, selected2, new CheckboxViewCellViewModel.CheckBoxViewCellSelected(SelectedRegion));
-						list.Add(item2);
+						bool isSelected = selectedIndex != -1 && i == selectedIndex;
+						CheckboxViewCellViewModel cell = new CheckboxViewCellViewModel(regionString, i, isSelected, SelectedRegion);
+						cells.Add(cell);
 					}
 				}
-				// The whole list is replaced and OnReset is called so the view rebinds; a null
-				// region list changes nothing.
-				list.AddRange(list2);
-				regionViewModels = list;
+				// The whole cells is replaced and OnReset is called so the view rebinds; a null
+				// region cells changes nothing.
+				cells.AddRange(containsMatches);
+				regionViewModels = cells;
 				Action onReset = OnReset;
 				if (onReset == null)
 				{
@@ -152,7 +152,7 @@ namespace IxdeNor.ViewModels.CALVALIX
 		private async void TappedBackPressed()
 		{
 			// On Android the pop is delayed by 300 ms before returning to the root.
-			if (Device.RuntimePlatform == "Android")
+			if (Device.RuntimePlatform == Device.Android)
 			{
 				await Task.Delay(300);
 			}
@@ -210,7 +210,7 @@ namespace IxdeNor.ViewModels.CALVALIX
 					// holds the same names as regionNames.
 					regionSelectHandler(fullRegionList[index]);
 				}
-				if (Device.RuntimePlatform == "Android")
+				if (Device.RuntimePlatform == Device.Android)
 				{
 					// On Android there is a 200 ms wait before popping to the root page.
 					await Task.Delay(200);

@@ -30,9 +30,9 @@ namespace IxdeNor.ViewModels.CALVALIX
 			// The text is fixed here, so later changes to powerValue do not update ValueText.
 			valueText = _powerValue.ToString();
 			roomId = _roomId;
-			tapDelete = new Command(new Action(TappedDeleteButton));
-			tapSelect = new Command(new Action(TappedSelectButton));
-			tapOpenCollection = new Command(new Action(TappedOpenCollection));
+			tapDelete = new Command(TappedDeleteButton);
+			tapSelect = new Command(TappedSelectButton);
+			tapOpenCollection = new Command(TappedOpenCollection);
 			titleText = _title;
 			subtitleText = _subtitle;
 			valueDescription = _valueDescription;
@@ -65,12 +65,12 @@ namespace IxdeNor.ViewModels.CALVALIX
 				{
 					return 0;
 				}
-				int num = 0;
+				int installedPower = 0;
 				foreach (Radiator radiator in radiators)
 				{
-					num += radiator.Power;
+					installedPower += radiator.Power;
 				}
-				return powerValue - num;
+				return powerValue - installedPower;
 			}
 		}
 
@@ -78,12 +78,12 @@ namespace IxdeNor.ViewModels.CALVALIX
 		{
 			get
 			{
-				int num = PowerNeeded;
+				int missingPower = PowerNeeded;
 				// Zero or less counts as covered. Otherwise the missing watts are shown in the
 				// power colour, followed by the not-covered text.
-				if (num > 0)
+				if (missingPower > 0)
 				{
-					string text = num.ToString() + " " + CALVALIXResources.Watt + " ";
+					string text = missingPower.ToString() + " " + CALVALIXResources.Watt + " ";
 					return new FormattedString
 					{
 						Spans = 
@@ -302,7 +302,7 @@ namespace IxdeNor.ViewModels.CALVALIX
 
 		public delegate void DeleteHandler(int roomId);
 
-		public delegate void OpenCollectionsHandler(int roomdId);
+		public delegate void OpenCollectionsHandler(int roomId);
 
 		public delegate void SelectHandler(int roomId);
 	}

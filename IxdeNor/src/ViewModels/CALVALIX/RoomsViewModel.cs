@@ -207,19 +207,19 @@ namespace IxdeNor.ViewModels.CALVALIX
 
 
                           var collectionsViewModel = new CollectionsViewModel(roomData, heatRequirementHeaderTitle, true);
-                          CollectionsPage p = new CollectionsPage();
+                          CollectionsPage collectionsPage = new CollectionsPage();
 
 
 
 
-                          p.BindingContext= collectionsViewModel;
+                          collectionsPage.BindingContext= collectionsViewModel;
 
                           // Unsubscribing first keeps a handler from being attached twice to the
                           // same page.
-                          collectionsViewModel.OnUpdateCollection -= p.UpdateCollections;
-                          collectionsViewModel.OnUpdateCollection += p.UpdateCollections;
+                          collectionsViewModel.OnUpdateCollection -= collectionsPage.UpdateCollections;
+                          collectionsViewModel.OnUpdateCollection += collectionsPage.UpdateCollections;
 
-                          App.Current.CALVALIXNavigation.PushAsync(p);
+                          App.Current.CALVALIXNavigation.PushAsync(collectionsPage);
                           // Stops at the first room with a matching Id; duplicate Ids after it are
                           // ignored.
                           return;
@@ -281,13 +281,11 @@ namespace IxdeNor.ViewModels.CALVALIX
             {
                 try
                 {
-                    JsonSerializerTraceWriter serializerTraceWriter = null;
-
                     // Null JSON values are skipped, so model defaults stay in place instead of
                     // being overwritten with null.
                     var serializerSettings = new Newtonsoft.Json.JsonSerializerSettings
                     {
-                        TraceWriter = serializerTraceWriter,
+                        TraceWriter = null,
                         NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore
                     };
 

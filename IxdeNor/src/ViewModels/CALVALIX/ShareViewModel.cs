@@ -169,7 +169,7 @@ namespace IxdeNor.ViewModels.CALVALIX
         /// </summary>
         private async void TappedBackButton()
         {
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 await System.Threading.Tasks.Task.Delay(300);
             }

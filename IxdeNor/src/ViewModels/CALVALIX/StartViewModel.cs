@@ -58,9 +58,9 @@ namespace IxdeNor.ViewModels.CALVALIX
         {
             if (ShowResumeButton == true)
             {
-                bool showConfirmation = await App.Current.MainPage.DisplayAlert(Resources.CALVALIX.CALVALIXResources.StartNewProjectConfirmationTitle, Resources.CALVALIX.CALVALIXResources.StartNewProjectConfirmationDescription, Resources.CALVALIX.CALVALIXResources.Continue, Resources.CALVALIX.CALVALIXResources.Cancel);
+                bool shouldContinue = await App.Current.MainPage.DisplayAlert(Resources.CALVALIX.CALVALIXResources.StartNewProjectConfirmationTitle, Resources.CALVALIX.CALVALIXResources.StartNewProjectConfirmationDescription, Resources.CALVALIX.CALVALIXResources.Continue, Resources.CALVALIX.CALVALIXResources.Cancel);
 
-                if (showConfirmation == false)
+                if (shouldContinue == false)
                 {
                     return;
                 }
@@ -82,9 +82,9 @@ namespace IxdeNor.ViewModels.CALVALIX
         {
             if (App.Current.CALVALIXApiService.IsLoggedIn() == true)
             {
-                bool showConfirmation = await App.Current.MainPage.DisplayAlert(Resources.CALVALIX.CALVALIXResources.EnterCodeConfirmationTitle, Resources.CALVALIX.CALVALIXResources.EnterCodeConfirmationDescription, Resources.CALVALIX.CALVALIXResources.Continue, Resources.CALVALIX.CALVALIXResources.Cancel);
+                bool shouldContinue = await App.Current.MainPage.DisplayAlert(Resources.CALVALIX.CALVALIXResources.EnterCodeConfirmationTitle, Resources.CALVALIX.CALVALIXResources.EnterCodeConfirmationDescription, Resources.CALVALIX.CALVALIXResources.Continue, Resources.CALVALIX.CALVALIXResources.Cancel);
 
-                if (showConfirmation == false)
+                if (shouldContinue == false)
                 {
                     return;
                 }
@@ -125,7 +125,7 @@ namespace IxdeNor.ViewModels.CALVALIX
             {
                 // On iOS screens 320 points wide or narrower the intro is built from two
                 // pre-wrapped parts joined by a newline; all other cases use the single text.
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     if (App.DeviceDimensions.ScreenWidth <= 320)
                     {

@@ -22,7 +22,7 @@ namespace IxdeNor.Views.CALVALIX
             // Any non-null context must be a ProductFamilyCellViewModel.
             if (BindingContext != null)
             {
-                ((ProductFamilyCellViewModel)BindingContext).UpdateCollectionSelection();
+                ((ProductFamilyCellViewModel)BindingContext).UpdateProductFamilySelection();
             }
         }
     }

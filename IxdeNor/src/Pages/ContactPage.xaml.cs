@@ -31,7 +31,7 @@ namespace IxdeNor.Pages
         {
             base.OnAppearing();
 
-            Analytics.Instance.SetScreenName("ContactPage");
+            Analytics.Instance.SetScreenName(nameof(ContactPage));
 
             SetViewPositions();
         }

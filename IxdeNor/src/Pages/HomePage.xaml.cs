@@ -35,7 +35,7 @@ namespace IxdeNor.Pages
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            Analytics.Instance.SetScreenName("HomePage");
+            Analytics.Instance.SetScreenName(nameof(HomePage));
             // Runs again on every appearance because the device dimensions may have changed since
             // construction.
             SetViewPositions();
@@ -71,7 +71,7 @@ namespace IxdeNor.Pages
         {
             // Android hands off to a separate app through the platform service, while other
             // platforms show the configurator inside this app.
-            if (Device.RuntimePlatform.Equals("Android"))
+            if (Device.RuntimePlatform.Equals(Device.Android))
             {
                 Analytics.Instance.LogModuleSelected("product_configurator_app", "Product Configurator App");
                 DependencyService.Get<ICalvalixApp>().Open();
@@ -117,7 +117,7 @@ namespace IxdeNor.Pages
             StatusBarRowDefinition.Height = App.DeviceDimensions.StatusBarHeight;
             // Only Android reserves bottom space, so the last tiles are not hidden behind the
             // navigation bar.
-            ContentScrollView.Margin = new Thickness(0, 0, 0, Device.RuntimePlatform == "Android" ? App.DeviceDimensions.NavigationBarHeight : 0);
+            ContentScrollView.Margin = new Thickness(0, 0, 0, Device.RuntimePlatform == Device.Android ? App.DeviceDimensions.NavigationBarHeight : 0);
         }
     }
 }

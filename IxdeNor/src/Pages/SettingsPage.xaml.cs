@@ -27,7 +27,7 @@ namespace IxdeNor.Pages
         {
             base.OnAppearing();
 
-            Dependencies.Analytics.Instance.SetScreenName("SettingsPage");
+            Dependencies.Analytics.Instance.SetScreenName(nameof(SettingsPage));
 
             SetViewPositions();
         }
@@ -76,7 +76,7 @@ namespace IxdeNor.Pages
                         View = item
                     };
                 }),
-                RowHeight = 52
+                RowHeight = AppLanguageItemView.RowHeight
             };
 
             await this.Navigation.PushPopupAsync(dialog);

@@ -72,11 +72,11 @@ namespace IxdeNor.Views
 
             this.AbortAnimation(nameof(UpdateProgress));
             
-            new Animation(v => UpdateProgress(v), 0, 0.8).Commit(this, nameof(UpdateProgress), 16, LoadingDuration, Easing.SinOut, (_, c) =>
+            new Animation(v => UpdateProgress(v), 0, 0.8).Commit(this, nameof(UpdateProgress), 16, LoadingDuration, Easing.SinOut, (_, cancelled) =>
             {
-                // c is true when the first stage was aborted, for example by FinishLoading, so the
-                // creep stage must not start.
-                if (c)
+                // cancelled is true when the first stage was aborted, for example by FinishLoading,
+                // so the creep stage must not start.
+                if (cancelled)
                     return;
 
                 // LoadingTimeout must be at least LoadingDuration, or this uint subtraction wraps

@@ -30,7 +30,7 @@ namespace IxdeNor.Views
             if (Manual.DownloadedAt != null)
             {
                 // A download older than the latest update means a newer version exists.
-                if (((long?)Manual.DownloadedAt) < Manual.UpdatedAt)
+                if (Manual.DownloadedAt < Manual.UpdatedAt)
                     desc = AppResources.RadiatorManualDescriptionUpdateAvailable;
                 else
                     desc = AppResources.RadiatorManualDescriptionDownloaded;

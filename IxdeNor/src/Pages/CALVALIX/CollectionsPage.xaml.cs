@@ -62,7 +62,7 @@ namespace IxdeNor.Pages.CALVALIX
                     // Example: 5 collections give rows = 2 from the division, plus 1 for the odd
                     // one, so 3 rows. The last row holds only index 4.
                     bool isOdd = viewModel.AvailableCollections.Count % 2 == 1;
-                    int rows = (int)(viewModel.AvailableCollections.Count / 2F);
+                    int rows = viewModel.AvailableCollections.Count / 2;
                     if (isOdd)
                     {
                         rows = rows + 1;
@@ -114,7 +114,7 @@ namespace IxdeNor.Pages.CALVALIX
                             CollectionCellViewModel cellViewModel2 = new CollectionCellViewModel(_collection: secondCollection, _isLeft: false, _onSelectedCollection: viewModel.DidSelectCollection);
                             cell2.BindingContext = cellViewModel2;
 
-                            StackLayout layout1 = new StackLayout
+                            StackLayout rowLayout = new StackLayout
                             {
                                 Orientation = StackOrientation.Horizontal,
                                 Padding = 0,
@@ -122,19 +122,19 @@ namespace IxdeNor.Pages.CALVALIX
                                 HorizontalOptions = LayoutOptions.FillAndExpand,
                             };
 
-                            layout1.Children.Add(cell1);
-                            layout1.Children.Add(cell2);
+                            rowLayout.Children.Add(cell1);
+                            rowLayout.Children.Add(cell2);
 
-                            layout.Children.Add(layout1);
+                            layout.Children.Add(rowLayout);
                         }
                     }
                 }
                 else
                 {
-                    Label noResultes = new Label
+                    Label noResultsLabel = new Label
                     {
                         Margin = new Thickness(14, 8, 14, 8),
-                        FontFamily = Device.RuntimePlatform == "Android" ? Constants.RegularFontAndroid : Constants.RegularFontiOS,
+                        FontFamily = Device.RuntimePlatform == Device.Android ? Constants.RegularFontAndroid : Constants.RegularFontiOS,
                         FontSize = 16,
                         TextColor = Color.Black,
                         Text = CALVALIXResources.NoResultsText,
@@ -142,7 +142,7 @@ namespace IxdeNor.Pages.CALVALIX
                         VerticalTextAlignment = TextAlignment.Center
                     };
 
-                    layout.Children.Add(noResultes);
+                    layout.Children.Add(noResultsLabel);
                 }
             }
         }

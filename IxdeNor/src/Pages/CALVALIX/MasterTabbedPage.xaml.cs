@@ -47,9 +47,7 @@ namespace IxdeNor.Pages.CALVALIX
 
         public async Task<bool> ShowDisplayAlert(string _title, string _message, string _confirmText, string _cancelText)
         {
-            bool confirm = await DisplayAlert(_title, _message, _confirmText, _cancelText);
-
-            return confirm;
+            return await DisplayAlert(_title, _message, _confirmText, _cancelText);
         }
 
         public void ResetPages()

@@ -61,17 +61,17 @@ namespace IxdeNor.Pages.CALVALIX
                 //screen width
                 double widthScreen = App.DeviceDimensions.ScreenWidth;
 
-                int numberOfColors = 7;
+                int colorsPerRow = 7;
                 // As many rows as the colours fill: 7 colours give 1 + 0 = 1 row, 8 give 1 + 1 = 2.
-                int rows = viewModel.Colors.Count / numberOfColors + (viewModel.Colors.Count % numberOfColors > 0 ? 1 : 0);
+                int rows = viewModel.Colors.Count / colorsPerRow + (viewModel.Colors.Count % colorsPerRow > 0 ? 1 : 0);
                 float padding = 14;
                 // Seven equal columns across the screen minus the 14-unit margin on each side,
                 // which matches the grid's left and right Margin; on a 375-wide screen each column
                 // is (375 - 28) / 7 = 49.57.
-                double colorWidth = (widthScreen - (padding * 2)) / numberOfColors;
+                double colorWidth = (widthScreen - (padding * 2)) / colorsPerRow;
                 // Each row is the column width plus 24, so a square swatch gets extra room below
                 // it.
-                double gridHeight = colorWidth + 24;
+                double rowHeight = colorWidth + 24;
 
                 //color grid
                 Grid gridColor = new Grid()
@@ -89,10 +89,10 @@ namespace IxdeNor.Pages.CALVALIX
                 {
                     gridColor.RowDefinitions.Add(new RowDefinition()
                     {
-                        Height = new GridLength(gridHeight, GridUnitType.Absolute)
+                        Height = new GridLength(rowHeight, GridUnitType.Absolute)
                     });
                 }
-                for (int i = 0; i < numberOfColors; i++)
+                for (int i = 0; i < colorsPerRow; i++)
                 {
                     gridColor.ColumnDefinitions.Add(new ColumnDefinition()
                     {
@@ -112,11 +112,11 @@ namespace IxdeNor.Pages.CALVALIX
                     }
                     ColorView colorView = new ColorView(viewModel.Colors[i], ClickedColor, selected)
                     {
-                        HeightRequest = gridHeight
+                        HeightRequest = rowHeight
                     };
                     // Colours fill left to right, seven per row: index 9 lands in column 2 of row
                     // 1.
-                    gridColor.Children.Add(colorView, i % numberOfColors, i / numberOfColors);
+                    gridColor.Children.Add(colorView, i % colorsPerRow, i / colorsPerRow);
                     colorViews.Add(colorView);
                 }
                 ContentLayout.Children.Add(gridColor);
@@ -126,7 +126,7 @@ namespace IxdeNor.Pages.CALVALIX
                 // Pairs of connections share a row; with an odd count the integer part drops the
                 // leftover one, which the next step adds back as its own row, so 5 connections
                 // give 3 rows.
-                int connectionRows = (int)((float)viewModel.Connections.Count / 2);
+                int connectionRows = viewModel.Connections.Count / 2;
                 if (skipLast)
                 {
                     connectionRows = connectionRows + 1;

@@ -51,9 +51,9 @@ namespace IxdeNor.Pages.CALVALIX
                     // An odd count leaves one tile alone on the last row, e.g. 5 families give
                     // rows 2+2+1.
                     bool isUnevenNumberOfCells = viewModel.AvailableProductFamilies.Count % 2 == 1;
-                    // Integer division rounds down, so 5 / 2.0 gives 2; the uneven case adds the
+                    // Integer division rounds down, so 5 / 2 gives 2; the uneven case adds the
                     // last row below.
-                    int intRows = (int)(viewModel.AvailableProductFamilies.Count / 2.0f);
+                    int intRows = viewModel.AvailableProductFamilies.Count / 2;
                     
                     if(isUnevenNumberOfCells)
                     {
@@ -89,19 +89,19 @@ namespace IxdeNor.Pages.CALVALIX
                             ProductFamilyCellViewModel cell2Viewmodel = new ProductFamilyCellViewModel(model2, false, viewModel.DidSelectProductFamily);
                             cell2.BindingContext = cell2Viewmodel;
 
-                            StackLayout columnLayout = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = 0, Margin = 0, HorizontalOptions = LayoutOptions.FillAndExpand };
+                            StackLayout rowLayout = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = 0, Margin = 0, HorizontalOptions = LayoutOptions.FillAndExpand };
 
-                            columnLayout.Children.Add(cell1);
-                            columnLayout.Children.Add(cell2);
+                            rowLayout.Children.Add(cell1);
+                            rowLayout.Children.Add(cell2);
 
-                            CellsLayout.Children.Add(columnLayout);
+                            CellsLayout.Children.Add(rowLayout);
                         }
                     }
                 }
                 else
                 {
                     // Shown when the list is null or empty, in place of the grid.
-                    Label noResultsText = new Label { Margin = new Thickness(14, 8, 14, 8), FontFamily = (Device.RuntimePlatform == "Android") ? Constants.RegularFontAndroid : Constants.RegularFontiOS, FontSize = 16, TextColor = Color.Black, Text = IxdeNor.Resources.CALVALIX.CALVALIXResources.NoResultsText, HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center };
+                    Label noResultsText = new Label { Margin = new Thickness(14, 8, 14, 8), FontFamily = (Device.RuntimePlatform == Device.Android) ? Constants.RegularFontAndroid : Constants.RegularFontiOS, FontSize = 16, TextColor = Color.Black, Text = IxdeNor.Resources.CALVALIX.CALVALIXResources.NoResultsText, HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center };
                     CellsLayout.Children.Add(noResultsText);
                 }
             }

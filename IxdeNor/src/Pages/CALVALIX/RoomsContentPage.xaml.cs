@@ -84,7 +84,7 @@ namespace IxdeNor.Pages.CALVALIX
                 {
                     foreach (RoomData r in rooms.Rooms)
                     {
-                        string roomName = "";
+                        string roomTypeName = "";
                         if (roomTypes != null)
                         {
                             // No break, so if several room types share a key, the last matching
@@ -94,14 +94,14 @@ namespace IxdeNor.Pages.CALVALIX
                                 KeyValueModel model = roomTypes[i];
                                 if (model.Key == r.RoomType)
                                 {
-                                    roomName = model.Value;
+                                    roomTypeName = model.Value;
                                 }
                             }
                         }
 
                         // HeatDemand is truncated toward zero by the int cast, so 1234.9 shows as
                         // 1234.
-                        RoomSummaryViewModel roomSummaryViewModel = new RoomSummaryViewModel(r.Id, r.Name, roomName, IxdeNor.Resources.CALVALIX.CALVALIXResources.HeatEmittance, (int)r.HeatDemand, roomsViewModel.OnDeleteRoom, roomsViewModel.OnSelectRoom, roomsViewModel.OnOpenCollections, r.Radiators);
+                        RoomSummaryViewModel roomSummaryViewModel = new RoomSummaryViewModel(r.Id, r.Name, roomTypeName, IxdeNor.Resources.CALVALIX.CALVALIXResources.HeatEmittance, (int)r.HeatDemand, roomsViewModel.OnDeleteRoom, roomsViewModel.OnSelectRoom, roomsViewModel.OnOpenCollections, r.Radiators);
                         RoomSummaryCell roomSummaryCell = new RoomSummaryCell();
                         roomSummaryCell.BindingContext = roomSummaryViewModel;
                         CellsLayout.Children.Add(roomSummaryCell);
@@ -127,7 +127,7 @@ namespace IxdeNor.Pages.CALVALIX
             }
         }
 
-        private void DeletModeChanged()
+        private void DeleteModeChanged()
         {
             if (CellsLayout != null && CellsLayout.Children != null && CellsLayout.Children.Count > 0)
             {

@@ -62,12 +62,12 @@ namespace IxdeNor.Pages.CALVALIX
 
         private void SetViewPositions()
         {
-            StatusBarRowDefinition.Height = (GridLength)App.DeviceDimensions.StatusBarHeight;
+            StatusBarRowDefinition.Height = App.DeviceDimensions.StatusBarHeight;
             NavigationBarBoxView.HeightRequest = App.DeviceDimensions.NavigationBarHeight;
             // The header image spans both the status-bar row and this row, so subtracting the
             // status bar keeps the image's total height at 0.64 of the screen width, e.g. 375 wide
             // with a 20 status bar gives a 220 row.
-            HeaderImageRowDefinition.Height = (GridLength)(App.DeviceDimensions.ScreenWidth * 0.64 - App.DeviceDimensions.StatusBarHeight);
+            HeaderImageRowDefinition.Height = App.DeviceDimensions.ScreenWidth * 0.64 - App.DeviceDimensions.StatusBarHeight;
         }
     }
 }

@@ -14,7 +14,7 @@ namespace IxdeNor.Views.CALVALIX
             get { return ((CheckboxViewModel)BindingContext).TitleText; }
         }
 
-        private bool binded;
+        private bool didSetupCells;
 
         public CheckboxSection()
         {
@@ -27,11 +27,11 @@ namespace IxdeNor.Views.CALVALIX
 
             // Cells are built only once, from the first non-null binding context; later context
             // changes leave the existing rows in place rather than adding duplicates.
-            if (!binded)
+            if (!didSetupCells)
             {
                 if (BindingContext != null)
                 {
-                    binded = true;
+                    didSetupCells = true;
 
                     SetupCheckboxCells();
                 }
@@ -41,25 +41,24 @@ namespace IxdeNor.Views.CALVALIX
         private void SetupCheckboxCells()
         {
             CheckboxViewModel viewModel = (CheckboxViewModel)BindingContext;
-            StackLayout stackLayout = CellsStacklayout;
             List<CheckboxCellViewModel> viewmodels = new List<CheckboxCellViewModel>();
 
             if (viewModel.Options != null && viewModel.Options.Count > 0)
             {
-                int id = 0;
+                int index = 0;
                 foreach (Models.CALVALIX.KeyValueModel model in viewModel.Options)
                 {
                     CheckBoxCell cell = new CheckBoxCell();
                     // Row position is compared with the saved selection index, so the option at
                     // that position starts checked.
-                    bool selected = viewModel.GetSelectedViewModelIndex() == id;
+                    bool selected = viewModel.GetSelectedViewModelIndex() == index;
                     CheckboxCellViewModel checkBoxCellViewModel = new CheckboxCellViewModel(model, selected, viewModel.OnCheckboxChanged);
                     cell.BindingContext = checkBoxCellViewModel;
-                    stackLayout.Children.Add(cell);
+                    CellsStackLayout.Children.Add(cell);
 
                     viewmodels.Add(checkBoxCellViewModel);
 
-                    id++;
+                    index++;
                 }
             }
 
@@ -76,14 +75,14 @@ namespace IxdeNor.Views.CALVALIX
                         SingleEntryCell cell = new SingleEntryCell();
                         cell.BindingContext = entryCell;
 
-                        EntryStacklayout.Children.Add(cell);
+                        EntryStackLayout.Children.Add(cell);
                     }
                     else
                     {
                         DoubleEntryCell cell = new DoubleEntryCell();
                         cell.BindingContext = entryCell;
 
-                        EntryStacklayout.Children.Add(cell);
+                        EntryStackLayout.Children.Add(cell);
                     }
 
                 }

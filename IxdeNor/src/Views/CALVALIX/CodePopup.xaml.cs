@@ -13,13 +13,13 @@ namespace IxdeNor.Views.CALVALIX
         /// Guards against focusing again when the binding context is set more than once; focus is
         /// still re-requested in the constructor and OnAppearing.
         /// </summary>
-        bool didSetFocusOnAppear;
+        bool didSetFocusOnBind;
 
         public CodePopup()
         {
             InitializeComponent();
 
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 CloseWhenBackgroundIsClicked = false;
             }
@@ -45,7 +45,7 @@ namespace IxdeNor.Views.CALVALIX
         {
             // On Android the popup stays open and keeps its handlers; elsewhere a background tap
             // closes it, so they are detached.
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 return false;
             }
@@ -69,9 +69,9 @@ namespace IxdeNor.Views.CALVALIX
                 vm.OnSwitchFocus -= SwitchFocus;
                 vm.OnSwitchFocus += SwitchFocus;
 
-                if (!didSetFocusOnAppear)
+                if (!didSetFocusOnBind)
                 {
-                    didSetFocusOnAppear = true;
+                    didSetFocusOnBind = true;
                     CodeEntry.Focus();
                 }
             }

@@ -22,12 +22,12 @@ namespace IxdeNor.Views.CALVALIX
         public event ColorSelectedHandler OnColorSelected;
         public delegate void ColorSelectedHandler(ColorOption color);
 
-        private Thickness marginsNotSelected = new Thickness(0, 0, 0, 0);
+        private Thickness paddingNotSelected = new Thickness(0, 0, 0, 0);
         /// <summary>
         /// The 3-unit padding on each side insets the children, so the white background shows as a
         /// thin border around a selected swatch.
         /// </summary>
-        private Thickness marginsSelected = new Thickness(3, 3, 3, 3);
+        private Thickness paddingSelected = new Thickness(3, 3, 3, 3);
 
         public ColorView(ColorOption colorOption, ColorSelectedHandler _onColorSelected, bool isSelected = false)
         {
@@ -39,11 +39,11 @@ namespace IxdeNor.Views.CALVALIX
             OnColorSelected += _onColorSelected;
             if (isSelected)
             {
-                Padding = this.marginsSelected;
+                Padding = this.paddingSelected;
             }
             else
             {
-                Padding = this.marginsNotSelected;
+                Padding = this.paddingNotSelected;
             }
 
             var tapGestureRecognizer = new TapGestureRecognizer();
@@ -94,13 +94,13 @@ namespace IxdeNor.Views.CALVALIX
             isSelected = _isSelected;
             if (isSelected)
             {
-                Padding = this.marginsSelected;
+                Padding = this.paddingSelected;
                 // Padding changes alone may not re-lay the children, so layout is forced.
                 ForceLayout();
             }
             else
             {
-                Padding = this.marginsNotSelected;
+                Padding = this.paddingNotSelected;
                 ForceLayout();
             }
 

@@ -12,7 +12,7 @@ namespace IxdeNor.Views.CALVALIX
             BackgroundColor = Colors.ButtonColor;
             TextColor = Colors.ButtonTextColor;
             // Every platform other than Android gets the iOS bold font.
-            FontFamily = Device.RuntimePlatform == "Android" ? Constants.BoldFontAndroid : Constants.BoldFontiOS;
+            FontFamily = Device.RuntimePlatform == Device.Android ? Constants.BoldFontAndroid : Constants.BoldFontiOS;
         }
     }
 }

@@ -40,11 +40,11 @@ namespace IxdeNor.Services
 
         private delegate Task<HttpResponseMessage> Request();
 
-        private HttpRequestMessage GetRequestMessage(HttpMethod httpMethod, string url)
+        private HttpRequestMessage GetRequestMessage(HttpMethod httpMethod, string path)
         {
             return GetRequestMessage(httpMethod, new UriBuilder
             {
-                Path = url,
+                Path = path,
             });
         }
 
@@ -64,9 +64,7 @@ namespace IxdeNor.Services
             // doubled "??".
             uriBuilder.Query = urlParts.Query.TrimStart('?');
 
-            HttpRequestMessage result = new HttpRequestMessage(httpMethod, uriBuilder.Uri);
-
-            return result;
+            return new HttpRequestMessage(httpMethod, uriBuilder.Uri);
         }
 
         private async Task<ApiResponse<ResponseType>> MakeRequest<ResponseType>(Request request)

@@ -25,6 +25,6 @@ namespace IxdeNor.Models.CALVALIX
         public List<Ventilation> Ventilations { get; set; }
 
         [JsonProperty("heating_regime")]
-        public List<HeatingRegime> HeatingRegime { get; set; }
+        public List<HeatingRegime> HeatingRegimes { get; set; }
     }
 }

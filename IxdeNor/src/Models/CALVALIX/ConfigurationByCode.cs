@@ -16,7 +16,7 @@ namespace IxdeNor.Models.CALVALIX
         /// A public field that stays null when the JSON has no "building".
         /// </summary>
         [JsonProperty("building")]
-        public BuildingData building;
+        public BuildingData Building;
 
         public ConfigurationByCode() { }
     }

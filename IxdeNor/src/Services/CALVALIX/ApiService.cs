@@ -95,8 +95,8 @@ namespace IxdeNor.Services.CALVALIX
         /// </summary>
         public async Task<bool> LoginAsyncIfNeeded(string configurationName = "defaultconfigname")
         {
-            LoginResult configurationLoggedIn = await LoginAsync();
-            if (configurationLoggedIn != LoginResult.Succeeded)
+            LoginResult loginResult = await LoginAsync();
+            if (loginResult != LoginResult.Succeeded)
             {
                 return false;
             }
@@ -110,7 +110,7 @@ namespace IxdeNor.Services.CALVALIX
                 }
             }
             OnLoggedIn?.Invoke();
-            return configurationLoggedIn == LoginResult.Succeeded;
+            return loginResult == LoginResult.Succeeded;
         }
 
         /// <summary>
@@ -133,16 +133,16 @@ namespace IxdeNor.Services.CALVALIX
                 {
                     using (var reader = new StreamReader(await response.Content.ReadAsStreamAsync()))
                     {
-                        string stream = null;
+                        string json = null;
                         try
                         {
-                            stream = reader.ReadToEnd();
-                            if (stream == null)
+                            json = reader.ReadToEnd();
+                            if (json == null)
                             {
                                 return LoginResult.Failed;
                             }
                             
-                            if (SaveTokenAndMeta(stream))
+                            if (SaveTokenAndMeta(json))
                             {
                                 return LoginResult.Succeeded;
                             }
@@ -189,18 +189,17 @@ namespace IxdeNor.Services.CALVALIX
                 {
                     using (var reader = new StreamReader(await response.Content.ReadAsStreamAsync()))
                     {
-                        string stream = null;
+                        string json = null;
                         try
                         {
-                            stream = reader.ReadToEnd();
-                            if (stream != null)
+                            json = reader.ReadToEnd();
+                            if (json != null)
                             {
-                                if (ResponseHasStatusOk(stream))
+                                if (ResponseHasStatusOk(json))
                                 {
-                                    JsonSerializerTraceWriter jStringResolver = null;
                                     var jsonSettings = new JsonSerializerSettings
                                     {
-                                        TraceWriter = jStringResolver,
+                                        TraceWriter = null,
                                         NullValueHandling = NullValueHandling.Ignore
                                     };
                                     ApiResponse<ConfigurationCreateResponseData> result = null;
@@ -209,7 +208,7 @@ namespace IxdeNor.Services.CALVALIX
                                         // A separate settings object is used because these
                                         // responses are read without ignoring unknown members,
                                         // unlike the constructor's jsonSettings.
-                                        result = JsonConvert.DeserializeObject<ApiResponse<ConfigurationCreateResponseData>>(stream, jsonSettings);
+                                        result = JsonConvert.DeserializeObject<ApiResponse<ConfigurationCreateResponseData>>(json, jsonSettings);
                                         if (result == null || result.Result == null)
                                         {
                                             return false;
@@ -263,19 +262,18 @@ namespace IxdeNor.Services.CALVALIX
                 {
                     using (var reader = new StreamReader(await response.Content.ReadAsStreamAsync()))
                     {
-                        string stream = reader.ReadToEnd();
-                        if (stream != null)
+                        string json = reader.ReadToEnd();
+                        if (json != null)
                         {
-                            JsonSerializerTraceWriter jStringResolver = null;
                             var jsonSettings = new JsonSerializerSettings
                             {
-                                TraceWriter = jStringResolver,
+                                TraceWriter = null,
                                 NullValueHandling = NullValueHandling.Ignore
                             };
                             ApiResponse<List<ConfigurationData>> result = null;
                             try
                             {
-                                result = JsonConvert.DeserializeObject<ApiResponse<List<ConfigurationData>>>(stream, jsonSettings);
+                                result = JsonConvert.DeserializeObject<ApiResponse<List<ConfigurationData>>>(json, jsonSettings);
                             }
                             catch (Exception ex)
                             {
@@ -318,10 +316,9 @@ namespace IxdeNor.Services.CALVALIX
         /// </summary>
         bool SaveTokenAndMeta(string json)
         {
-            JsonSerializerTraceWriter jStringResolver = null;
             var jsonSettings = new JsonSerializerSettings
             {
-                TraceWriter = jStringResolver,
+                TraceWriter = null,
                 NullValueHandling = NullValueHandling.Ignore
             };
             ApiResponse<LoginResponseResult> result = null;
@@ -579,8 +576,7 @@ namespace IxdeNor.Services.CALVALIX
                                 {
                                     try
                                     {
-                                        ApiResponse<RoomData> result = null;
-                                        result = DataService.Deserialize<ApiResponse<RoomData>>(str);
+                                        ApiResponse<RoomData> result = DataService.Deserialize<ApiResponse<RoomData>>(str);
                                         // Deserialize may return null for a body it cannot read.
                                         // The dereference then throws and is reported as (false,
                                         // null).
@@ -666,8 +662,7 @@ namespace IxdeNor.Services.CALVALIX
                                 {
                                     try
                                     {
-                                        ApiResponse<RoomData> result = null;
-                                        result = DataService.Deserialize<ApiResponse<RoomData>>(str);
+                                        ApiResponse<RoomData> result = DataService.Deserialize<ApiResponse<RoomData>>(str);
                                         if (result.Result != null)
                                         {
                                             return new Tuple<bool, RoomData>(true, result.Result);
@@ -707,13 +702,13 @@ namespace IxdeNor.Services.CALVALIX
         /// Replaces or extends the room's collections with the given ids, sent as one
         /// comma-separated field. A null list is sent as an empty string.
         /// </summary>
-        public async Task<Tuple<bool, List<Collection>>> AddCollectionsToRoom(int roomId, List<int> idsOfConfigurations)
+        public async Task<Tuple<bool, List<Collection>>> AddCollectionsToRoom(int roomId, List<int> collectionIds)
         {
             try
             {
-                if (idsOfConfigurations == null)
+                if (collectionIds == null)
                 {
-                    idsOfConfigurations = new List<int>();
+                    collectionIds = new List<int>();
                 }
 
                 string token = Settings.GetString(Constants.Key_Token);
@@ -723,17 +718,15 @@ namespace IxdeNor.Services.CALVALIX
                 }
 
                 int configId = Settings.GetInt(Constants.Key_ConfigurationId);
-                // The configuration id and room id are boxed so that string.Format receives them
-                // as two separate arguments.
-                string tempURL = string.Format(Constants.AddCollectionsToRoom, (object)configId, (object)roomId.ToString()) + "?token=" + token;
+                string tempURL = string.Format(Constants.AddCollectionsToRoom, configId, roomId.ToString()) + "?token=" + token;
                 // prepare the post parameters
                 string ids = "";
                 // Joins ids without a trailing comma. For example, [4, 7, 9] becomes "4,7,9".
-                for (int i = 0; i < idsOfConfigurations.Count; i++)
+                for (int i = 0; i < collectionIds.Count; i++)
                 {
-                    int value = idsOfConfigurations[i];
+                    int value = collectionIds[i];
                     ids += value;
-                    if (i != idsOfConfigurations.Count - 1)
+                    if (i != collectionIds.Count - 1)
                     {
                         ids += ",";
                     }
@@ -769,23 +762,23 @@ namespace IxdeNor.Services.CALVALIX
                                     // marked Selected because the server lists only the ones now
                                     // attached to the room.
                                     JObject o = JObject.Parse(str);
-                                    JArray roomDatas = (JArray)o["result"];
-                                    if(roomDatas != null)
+                                    JArray collectionTokens = (JArray)o["result"];
+                                    if(collectionTokens != null)
                                     {
                                         Collection collection;
-                                        foreach (JToken roomData in roomDatas)
+                                        foreach (JToken collectionToken in collectionTokens)
                                         {
                                             collection = new Collection();
                                             // An element without "id" makes the cast throw, and
                                             // the whole call then fails.
-                                            collection.Id = (int)roomData["id"];
-                                            collection.Name = (string)roomData["name"];
-                                            collection.ImagePath = (string)roomData["image_path"];
+                                            collection.Id = (int)collectionToken["id"];
+                                            collection.Name = (string)collectionToken["name"];
+                                            collection.ImagePath = (string)collectionToken["image_path"];
                                             // family_amount is optional. When it is missing,
                                             // FamilyAmount keeps its default value.
-                                            if (roomData["family_amount"] != null)
+                                            if (collectionToken["family_amount"] != null)
                                             {
-                                                collection.FamilyAmount = (int)roomData["family_amount"];
+                                                collection.FamilyAmount = (int)collectionToken["family_amount"];
                                             }
                                             collection.Selected = true;
                                             collections.Add(collection);
@@ -875,7 +868,7 @@ namespace IxdeNor.Services.CALVALIX
                 }
 
                 int configId = Settings.GetInt(Constants.Key_ConfigurationId);
-                string tempURL = string.Format(Constants.DeleteRadiator, (object)configId, (object)roomId, (object)radiatorId) + "?token=" + token;
+                string tempURL = string.Format(Constants.DeleteRadiator, configId, roomId, radiatorId) + "?token=" + token;
 
                 using (var response = await client.DeleteAsync(tempURL))
                 {
@@ -899,8 +892,7 @@ namespace IxdeNor.Services.CALVALIX
                                 {
                                     try
                                     {
-                                        ApiResponse<RoomData> result = null;
-                                        result = DataService.Deserialize<ApiResponse<RoomData>>(str);
+                                        ApiResponse<RoomData> result = DataService.Deserialize<ApiResponse<RoomData>>(str);
                                         if (result.Result != null)
                                         {
                                             // Stored rooms data must be changed!
@@ -968,7 +960,7 @@ namespace IxdeNor.Services.CALVALIX
                 }
 
                 int configId = Settings.GetInt(Constants.Key_ConfigurationId);
-                string tempURL = string.Format(Constants.ChangeRadiator, (object)configId, (object)roomId, (object)radiatorId) + "?token=" + token;
+                string tempURL = string.Format(Constants.ChangeRadiator, configId, roomId, radiatorId) + "?token=" + token;
 
                 var content = new FormUrlEncodedContent(new[]
                     {
@@ -1065,7 +1057,7 @@ namespace IxdeNor.Services.CALVALIX
                 }
 
                 int configId = Settings.GetInt(Constants.Key_ConfigurationId);
-                string tempURL = string.Format(Constants.AddRadiatorToRoom, (object)configId, (object)roomId) + "?token=" + token;
+                string tempURL = string.Format(Constants.AddRadiatorToRoom, configId, roomId) + "?token=" + token;
                 var content = new FormUrlEncodedContent(new[]
                 {
                     new KeyValuePair<string, string>("code", articleCode),
@@ -1214,16 +1206,16 @@ namespace IxdeNor.Services.CALVALIX
                 {
                     return null;
                 }
-                string tempURL = string.Format(Constants.GetColorsAndConnections, (object)configId, (object)productFamilyId) + "?token=" + Settings.GetString(Constants.Key_Token);
+                string tempURL = string.Format(Constants.GetColorsAndConnections, configId, productFamilyId) + "?token=" + Settings.GetString(Constants.Key_Token);
 
                 using (var response = await client.GetAsync(tempURL))
                 {
                     using (var reader = new StreamReader(await response.Content.ReadAsStreamAsync()))
                     {
-                        string stream = reader.ReadToEnd();
-                        if (stream != null)
+                        string json = reader.ReadToEnd();
+                        if (json != null)
                         {
-                            if (ResponseHasExpiredToken(stream))
+                            if (ResponseHasExpiredToken(json))
                             {
                                 if (!await HandleExpiredToken())
                                 {
@@ -1231,16 +1223,15 @@ namespace IxdeNor.Services.CALVALIX
                                 }
                             }
 
-                            JsonSerializerTraceWriter jStringResolver = null;
                             var jsonSettings = new JsonSerializerSettings
                             {
-                                TraceWriter = jStringResolver,
+                                TraceWriter = null,
                                 NullValueHandling = NullValueHandling.Ignore
                             };
                             ApiResponse<OptionsResponse> result = null;
                             try
                             {
-                                result = JsonConvert.DeserializeObject<ApiResponse<OptionsResponse>>(stream, jsonSettings);
+                                result = JsonConvert.DeserializeObject<ApiResponse<OptionsResponse>>(json, jsonSettings);
                             }
                             catch (Exception ex)
                             {
@@ -1273,16 +1264,16 @@ namespace IxdeNor.Services.CALVALIX
                 {
                     return null;
                 }
-                string tempURL = string.Format(Constants.GetArticles, (object)configId, (object)productFamilyId, (object)roomId) + "?token=" + Settings.GetString(Constants.Key_Token);
+                string tempURL = string.Format(Constants.GetArticles, configId, productFamilyId, roomId) + "?token=" + Settings.GetString(Constants.Key_Token);
 
                 using (var response = await client.GetAsync(tempURL))
                 {
                     using (var reader = new StreamReader(await response.Content.ReadAsStreamAsync()))
                     {
-                        string stream = reader.ReadToEnd();
-                        if (stream != null)
+                        string json = reader.ReadToEnd();
+                        if (json != null)
                         {
-                            if (ResponseHasExpiredToken(stream))
+                            if (ResponseHasExpiredToken(json))
                             {
                                 if (!await HandleExpiredToken())
                                 {
@@ -1290,16 +1281,15 @@ namespace IxdeNor.Services.CALVALIX
                                 }
                             }
 
-                            JsonSerializerTraceWriter jStringResolver = null;
                             var jsonSettings = new JsonSerializerSettings
                             {
-                                TraceWriter = jStringResolver,
+                                TraceWriter = null,
                                 NullValueHandling = NullValueHandling.Ignore
                             };
                             ApiResponse<List<Article>> result = null;
                             try
                             {
-                                result = JsonConvert.DeserializeObject<ApiResponse<List<Article>>>(stream, jsonSettings);
+                                result = JsonConvert.DeserializeObject<ApiResponse<List<Article>>>(json, jsonSettings);
                             }
                             catch (Exception ex)
                             {
@@ -1328,7 +1318,6 @@ namespace IxdeNor.Services.CALVALIX
             try
             {
                 string token = Settings.GetString(Constants.Key_Token);
-                int configId = Settings.GetInt(Constants.Key_ConfigurationId);
                 if (token == null || code == null)
                 {
                     return false;
@@ -1339,18 +1328,17 @@ namespace IxdeNor.Services.CALVALIX
                 {
                     using (var reader = new StreamReader(await response.Content.ReadAsStreamAsync()))
                     {
-                        string stream = reader.ReadToEnd();
-                        if (stream != null)
+                        string json = reader.ReadToEnd();
+                        if (json != null)
                         {
-                            JsonSerializerTraceWriter jStringResolver = null;
                             var jsonSettings = new JsonSerializerSettings
                             {
-                                TraceWriter = jStringResolver,
+                                TraceWriter = null,
                                 NullValueHandling = NullValueHandling.Ignore
                             };
                             // JObject.Parse throws on a body that is not JSON. The outer catch
                             // turns that into false, so the null check after it is only a guard.
-                            JObject o = JObject.Parse(stream);
+                            JObject o = JObject.Parse(json);
                             if (o == null)
                             {
                                 return false;
@@ -1379,7 +1367,7 @@ namespace IxdeNor.Services.CALVALIX
                             // and code.
                             Settings.Set(name, Constants.Key_ConfigurationName);
 
-                            string tempURLDuplicate = Constants.PostConfiguratiobDuplicate + "?token=" + Settings.GetString(Constants.Key_Token);
+                            string tempURLDuplicate = Constants.PostConfigurationDuplicate + "?token=" + Settings.GetString(Constants.Key_Token);
 
                             // The duplicate request is sent as a JSON body rather than form
                             // fields, unlike every other request in this class.
@@ -1388,13 +1376,13 @@ namespace IxdeNor.Services.CALVALIX
                             {
                                 using (var reader2 = new StreamReader(await response2.Content.ReadAsStreamAsync()))
                                 {
-                                    stream = reader2.ReadToEnd();
-                                    if (stream == null)
+                                    json = reader2.ReadToEnd();
+                                    if (json == null)
                                     {
                                         return false;
                                     }
 
-                                    o = JObject.Parse(stream);
+                                    o = JObject.Parse(json);
                                     if (o == null)
                                     {
                                         return false;
@@ -1440,17 +1428,17 @@ namespace IxdeNor.Services.CALVALIX
                                         // The whole duplicate response is read again as a typed
                                         // object so the building and rooms can be stored in their
                                         // usual shapes.
-                                        resultConfig = DataService.Deserialize<ApiResponse<ConfigurationByCode>>(stream);
+                                        resultConfig = DataService.Deserialize<ApiResponse<ConfigurationByCode>>(json);
                                         if(resultConfig != null)
                                         {
                                             // Both building and rooms must be present. Otherwise
                                             // nothing except the name is stored, and control falls
                                             // through to the "features" path below.
-                                            if (resultConfig.Result.building != null)
+                                            if (resultConfig.Result.Building != null)
                                             {
                                                 if (resultConfig.Result.Rooms != null)
                                                 {
-                                                    string building_json = JsonConvert.SerializeObject(resultConfig.Result.building);
+                                                    string building_json = JsonConvert.SerializeObject(resultConfig.Result.Building);
                                                     string roomsdata_json = null;
                                                     if (resultConfig.Result.Rooms != null)
                                                     {
@@ -1490,7 +1478,7 @@ namespace IxdeNor.Services.CALVALIX
                                             // Each pass deserialises the whole response again, not
                                             // the current element. Only the first pass matters,
                                             // because every branch returns.
-                                            result2 = JsonConvert.DeserializeObject<ApiResponse<List<RoomData>>>(stream, jsonSettings);
+                                            result2 = JsonConvert.DeserializeObject<ApiResponse<List<RoomData>>>(json, jsonSettings);
                                         }
                                         catch (Exception ex)
                                         {
@@ -1540,16 +1528,16 @@ namespace IxdeNor.Services.CALVALIX
                 {
                     return false;
                 }
-                string tempURL = string.Format(Constants.RoomsGetPath, (object)configId) + "?token=" + Settings.GetString(Constants.Key_Token);
+                string tempURL = string.Format(Constants.RoomsGetPath, configId) + "?token=" + Settings.GetString(Constants.Key_Token);
 
                 using (var response = await client.GetAsync(tempURL))
                 {
                     using (var reader = new StreamReader(await response.Content.ReadAsStreamAsync()))
                     {
-                        string stream = reader.ReadToEnd();
-                        if (stream != null)
+                        string json = reader.ReadToEnd();
+                        if (json != null)
                         {
-                            if (ResponseHasExpiredToken(stream))
+                            if (ResponseHasExpiredToken(json))
                             {
                                 if (!await HandleExpiredToken())
                                 {
@@ -1557,16 +1545,15 @@ namespace IxdeNor.Services.CALVALIX
                                 }
                             }
 
-                            JsonSerializerTraceWriter jStringResolver = null;
                             var jsonSettings = new JsonSerializerSettings
                             {
-                                TraceWriter = jStringResolver,
+                                TraceWriter = null,
                                 NullValueHandling = NullValueHandling.Ignore
                             };
                             ApiResponse<List<RoomData>> result = null;
                             try
                             {
-                                result = JsonConvert.DeserializeObject<ApiResponse<List<RoomData>>>(stream, jsonSettings);
+                                result = JsonConvert.DeserializeObject<ApiResponse<List<RoomData>>>(json, jsonSettings);
                             }
                             catch (Exception ex)
                             {
@@ -1618,16 +1605,16 @@ namespace IxdeNor.Services.CALVALIX
                 }
                 // position and radiatorType are appended without URL encoding. Null values produce
                 // empty query parameters.
-                string tempURL = string.Format(Constants.GetCollectionsPath, (object)configId) + "?token=" + Settings.GetString(Constants.Key_Token) + "&pos=" + position + "&type=" + radiatorType;
+                string tempURL = string.Format(Constants.GetCollectionsPath, configId) + "?token=" + Settings.GetString(Constants.Key_Token) + "&pos=" + position + "&type=" + radiatorType;
 
                 using (var response = await client.GetAsync(tempURL))
                 {
                     using (var reader = new StreamReader(await response.Content.ReadAsStreamAsync()))
                     {
-                        string stream = reader.ReadToEnd();
-                        if (stream != null)
+                        string json = reader.ReadToEnd();
+                        if (json != null)
                         {
-                            if (ResponseHasExpiredToken(stream))
+                            if (ResponseHasExpiredToken(json))
                             {
                                 if (!await HandleExpiredToken())
                                 {
@@ -1635,16 +1622,15 @@ namespace IxdeNor.Services.CALVALIX
                                 }
                             }
 
-                            JsonSerializerTraceWriter jStringResolver = null;
                             var jsonSettings = new JsonSerializerSettings
                             {
-                                TraceWriter = jStringResolver,
+                                TraceWriter = null,
                                 NullValueHandling = NullValueHandling.Ignore
                             };
                             ApiResponse<List<Collection>> result = null;
                             try
                             {
-                                result = JsonConvert.DeserializeObject<ApiResponse<List<Collection>>>(stream, jsonSettings);
+                                result = JsonConvert.DeserializeObject<ApiResponse<List<Collection>>>(json, jsonSettings);
                             }
                             catch (Exception ex)
                             {
@@ -1656,8 +1642,6 @@ namespace IxdeNor.Services.CALVALIX
                             }
                             else
                             {
-                                List<Collection> collection = result.Result;
-
                                 try
                                 {
                                     // The collections are cached before they are returned. If
@@ -1698,16 +1682,16 @@ namespace IxdeNor.Services.CALVALIX
                     return null;
                 }
                 // The filter values are appended without URL encoding.
-                string tempURL = string.Format(Constants.GetProductFamiliesPath, (object)configId, (object)collectionId) + "?token=" + Settings.GetString(Constants.Key_Token) + string.Format("&pos={0}&type={1}", filterPosition, filterRadiator);
+                string tempURL = string.Format(Constants.GetProductFamiliesPath, configId, collectionId) + "?token=" + Settings.GetString(Constants.Key_Token) + string.Format("&pos={0}&type={1}", filterPosition, filterRadiator);
 
                 using (var response = await client.GetAsync(tempURL))
                 {
                     using (var reader = new StreamReader(await response.Content.ReadAsStreamAsync()))
                     {
-                        string stream = reader.ReadToEnd();
-                        if (stream != null)
+                        string json = reader.ReadToEnd();
+                        if (json != null)
                         {
-                            if (ResponseHasExpiredToken(stream))
+                            if (ResponseHasExpiredToken(json))
                             {
                                 if (!await HandleExpiredToken())
                                 {
@@ -1715,16 +1699,15 @@ namespace IxdeNor.Services.CALVALIX
                                 }
                             }
 
-                            JsonSerializerTraceWriter jStringResolver = null;
                             var jsonSettings = new JsonSerializerSettings
                             {
-                                TraceWriter = jStringResolver,
+                                TraceWriter = null,
                                 NullValueHandling = NullValueHandling.Ignore
                             };
                             ApiResponse<ProductFamilyResponse> result = null;
                             try
                             {
-                                result = JsonConvert.DeserializeObject<ApiResponse<ProductFamilyResponse>>(stream, jsonSettings);
+                                result = JsonConvert.DeserializeObject<ApiResponse<ProductFamilyResponse>>(json, jsonSettings);
                             }
                             catch (Exception ex)
                             {
@@ -1766,19 +1749,18 @@ namespace IxdeNor.Services.CALVALIX
                 {
                     using (var reader = new StreamReader(await response.Content.ReadAsStreamAsync()))
                     {
-                        string stream = reader.ReadToEnd();
-                        if (stream != null)
+                        string json = reader.ReadToEnd();
+                        if (json != null)
                         {
-                            JsonSerializerTraceWriter jStringResolver = null;
                             var jsonSettings = new JsonSerializerSettings
                             {
-                                TraceWriter = jStringResolver,
+                                TraceWriter = null,
                                 NullValueHandling = NullValueHandling.Ignore
                             };
                             ApiResponse<Meta> result = null;
                             try
                             {
-                                result = JsonConvert.DeserializeObject<ApiResponse<Meta>>(stream, jsonSettings);
+                                result = JsonConvert.DeserializeObject<ApiResponse<Meta>>(json, jsonSettings);
                             }
                             catch (Exception ex)
                             {
@@ -1805,15 +1787,15 @@ namespace IxdeNor.Services.CALVALIX
         /// containing "token has expired", in any letter case. A body that is not JSON counts as
         /// not expired.
         /// </summary>
-        bool ResponseHasExpiredToken(string stream)
+        bool ResponseHasExpiredToken(string json)
         {
-            if (stream == null)
+            if (json == null)
             {
                 return false;
             }
             try
             {
-                JObject o = JObject.Parse(stream);
+                JObject o = JObject.Parse(json);
                 string status = (string)o["status"];
                 if (status == null)
                 {
@@ -1838,15 +1820,15 @@ namespace IxdeNor.Services.CALVALIX
         /// True only when the top-level "status" equals "ok", ignoring case. An HTTP error code
         /// with a body reading "ok" still counts as success.
         /// </summary>
-        bool ResponseHasStatusOk(string stream)
+        bool ResponseHasStatusOk(string json)
         {
-            if (stream == null)
+            if (json == null)
             {
                 return false;
             }
             try
             {
-                JObject o = JObject.Parse(stream);
+                JObject o = JObject.Parse(json);
                 string status = (string)o["status"];
                 if (status == null)
                 {
@@ -1875,7 +1857,7 @@ namespace IxdeNor.Services.CALVALIX
                 {
                     return false;
                 }
-                string tempURL = string.Format(Constants.Share, (object)configId) + "?token=" + Settings.GetString(Constants.Key_Token);
+                string tempURL = string.Format(Constants.Share, configId) + "?token=" + Settings.GetString(Constants.Key_Token);
                 var content = dealerName == null ? new FormUrlEncodedContent(new[]
                     {
                         new KeyValuePair<string, string>("name", name),

@@ -83,8 +83,7 @@ namespace IxdeNor.Services.CALVALIX
 
             try
             {
-                T result = JsonConvert.DeserializeObject<T>(json, customSerializationSettings == null ? GetDefaultJsonSerializationSettings() : customSerializationSettings);
-                return result;
+                return JsonConvert.DeserializeObject<T>(json, customSerializationSettings == null ? GetDefaultJsonSerializationSettings() : customSerializationSettings);
             }
             catch (Exception)
             {
@@ -98,8 +97,7 @@ namespace IxdeNor.Services.CALVALIX
         public string Serialize(Object serializableObject)
         {
             try {
-                string jsonString = JsonConvert.SerializeObject(serializableObject);
-                return jsonString;
+                return JsonConvert.SerializeObject(serializableObject);
             }
             catch (Exception) {
                 return null;
@@ -124,19 +122,12 @@ namespace IxdeNor.Services.CALVALIX
                 }
 
                 try {
-                    JsonSerializerTraceWriter traceWriter = null;
                     JsonSerializerSettings jsonSettings = new JsonSerializerSettings
                     {
-                        TraceWriter = traceWriter,
+                        TraceWriter = null,
                         NullValueHandling = NullValueHandling.Ignore
                     };
-                    Meta loadedMeta = JsonConvert.DeserializeObject<Meta>(metaJson, jsonSettings);
-                    if (loadedMeta == null) {
-                        meta = null;
-                    }
-                    else {
-                        meta = loadedMeta;
-                    }
+                    meta = JsonConvert.DeserializeObject<Meta>(metaJson, jsonSettings);
                     return meta;
                 }
                 catch (Exception) {
@@ -167,7 +158,7 @@ namespace IxdeNor.Services.CALVALIX
         /// only a null list is turned into an empty one.
         /// </summary>
         public List<HeatingRegime> GetHeatingRegimes() {
-            List<HeatingRegime> heatingRegimes = Meta.Building.HeatingRegime; 
+            List<HeatingRegime> heatingRegimes = Meta.Building.HeatingRegimes; 
             if (heatingRegimes == null) {
                 return new List<HeatingRegime>();
             }
@@ -266,8 +257,8 @@ namespace IxdeNor.Services.CALVALIX
             int regionIndex = 0;
             List<List<Region>> regions = new List<List<Region>>();
 
-            int SelectedCountry = Settings.GetInt(Constants.Key_SelectedCountry);
-            int SelectedRegion = Settings.GetInt(Constants.Key_SelectedRegion);
+            int savedCountryKey = Settings.GetInt(Constants.Key_SelectedCountry);
+            int savedRegionKey = Settings.GetInt(Constants.Key_SelectedRegion);
             for (int i = 0; i < countries.Count; i++) {
                 Country country = countries[i];
                 
@@ -284,15 +275,15 @@ namespace IxdeNor.Services.CALVALIX
 
                 // A saved country key wins over the device language; zero means nothing was saved,
                 // since the stored key is compared with > 0.
-                if (SelectedCountry > 0) {
-                    if (countryKey == SelectedCountry) {
+                if (savedCountryKey > 0) {
+                    if (countryKey == savedCountryKey) {
                         selectedRegions = country.Regions;
                         selectedCountryIndex = i;
                         // If the saved region key is not found, regionIndex stays 0, so the first
                         // region is picked rather than none.
                         if (country.Regions != null && country.Regions.Count > 0) {
                             for (int k = 0; k < country.Regions.Count; k++) {
-                                if (country.Regions[k].Key == SelectedRegion) {
+                                if (country.Regions[k].Key == savedRegionKey) {
                                     regionIndex = k;
                                 }
                             }

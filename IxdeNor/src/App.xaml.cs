@@ -92,11 +92,11 @@ namespace IxdeNor
         {
             // This is the topmost page of the outer stack. If a collections screen is already
             // showing, nothing is pushed, so repeated links never stack duplicates.
-            var mainPage = MainPage.Navigation.NavigationStack[MainPage.Navigation.NavigationStack.Count - 1];
-            if (mainPage is CollectionsPage ||
-                mainPage is CollectionPage ||
-                mainPage is ModelPage ||
-                mainPage is ModelSpecsPage)
+            var topPage = MainPage.Navigation.NavigationStack[MainPage.Navigation.NavigationStack.Count - 1];
+            if (topPage is CollectionsPage ||
+                topPage is CollectionPage ||
+                topPage is ModelPage ||
+                topPage is ModelSpecsPage)
             {
                 return;
             }

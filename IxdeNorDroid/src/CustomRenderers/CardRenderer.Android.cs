@@ -5,7 +5,7 @@ using Android.OS;
 using Android.Views;
 using System;
 using IxdeNor.Controls;
-using IxdeNor.Droid.Extentions;
+using IxdeNor.Droid.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Platform.Android.AppCompat;
@@ -66,8 +66,8 @@ namespace IxdeNor.Droid.CustomRenderers
 
             // The listeners are shared singletons; they find the renderer through Control.Tag, so
             // Tag must be set before any click can arrive.
-            Control.SetOnClickListener(ButtonClickListener.Instance.Value);
-            Control.SetOnLongClickListener(ButtonLongClickListener.Instance.Value);
+            Control.SetOnClickListener(CardClickListener.Instance.Value);
+            Control.SetOnLongClickListener(CardLongClickListener.Instance.Value);
             Control.Tag = this;
 
             SetBackground();
@@ -97,23 +97,23 @@ namespace IxdeNor.Droid.CustomRenderers
         {
             // Card sizes are in dp and converted to pixels here; the border width is truncated to
             // whole pixels.
-            var cornerRadius = Resources.DpToPx(((Frame)Element).CornerRadius);
+            var cornerRadius = Resources.DpToPx(Element.CornerRadius);
             var borderSize = (int)Resources.DpToPx(Element.BorderSize);
 
             // A transparent border colour draws no stroke at all instead of an invisible one of
             // full width.
-            var cardBorderSize = Element.EnabledBorderColor == Color.Transparent ? 0 : borderSize;
+            var enabledBorderSize = Element.EnabledBorderColor == Color.Transparent ? 0 : borderSize;
             var enabledBackground = new GradientDrawable();
             enabledBackground.SetColor(Element.EnabledBackgroundColor.ToAndroid());
             enabledBackground.SetCornerRadius(cornerRadius);
-            enabledBackground.SetStroke(cardBorderSize, Element.EnabledBorderColor.ToAndroid());
+            enabledBackground.SetStroke(enabledBorderSize, Element.EnabledBorderColor.ToAndroid());
 
 
-            var buttonBorderSize = Element.DisabledBorderColor == Color.Transparent ? 0 : borderSize;
+            var disabledBorderSize = Element.DisabledBorderColor == Color.Transparent ? 0 : borderSize;
             var disabledBackground = new GradientDrawable();
             disabledBackground.SetColor(Element.DisabledBackgroundColor.ToAndroid());
             disabledBackground.SetCornerRadius(cornerRadius);
-            disabledBackground.SetStroke(buttonBorderSize, Element.DisabledBorderColor.ToAndroid());
+            disabledBackground.SetStroke(disabledBorderSize, Element.DisabledBorderColor.ToAndroid());
 
             // Disabled state is selected by the negated StateEnabled attribute, so the two entries
             // cover every enable state.
@@ -178,9 +178,9 @@ namespace IxdeNor.Droid.CustomRenderers
             Control.StateListAnimator = stateListAnimator;
         }
 
-        private class ButtonClickListener : Java.Lang.Object, IOnClickListener
+        private class CardClickListener : Java.Lang.Object, IOnClickListener
         {
-            public static readonly Lazy<ButtonClickListener> Instance = new Lazy<ButtonClickListener>(() => new ButtonClickListener());
+            public static readonly Lazy<CardClickListener> Instance = new Lazy<CardClickListener>(() => new CardClickListener());
 
             public void OnClick(global::Android.Views.View v)
             {
@@ -192,13 +192,13 @@ namespace IxdeNor.Droid.CustomRenderers
                     return;
                 }
 
-                ((IButtonController)element).SendClicked();
+                element.SendClicked();
             }
         }
 
-        private class ButtonLongClickListener : Java.Lang.Object, global::Android.Views.View.IOnLongClickListener
+        private class CardLongClickListener : Java.Lang.Object, global::Android.Views.View.IOnLongClickListener
         {
-            public static readonly Lazy<ButtonLongClickListener> Instance = new Lazy<ButtonLongClickListener>(() => new ButtonLongClickListener());
+            public static readonly Lazy<CardLongClickListener> Instance = new Lazy<CardLongClickListener>(() => new CardLongClickListener());
 
             /// <summary>
             /// Always returns true so the long press is consumed and no click follows it.

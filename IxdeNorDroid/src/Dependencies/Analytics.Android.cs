@@ -59,11 +59,11 @@ namespace IxdeNor.Droid.Dependencies
         {
             // Views share ViewItem and differ by item_category; the category strings are sent as
             // written, spaces and capitals included.
-            var AnalyticsLog = new Bundle();
-            AnalyticsLog.PutString("item_id", collection.Id);
-            AnalyticsLog.PutString("item_name", collection.Name);
-            AnalyticsLog.PutString("item_category", "Radiator Collection");
-            FirebaseAnalytics.LogEvent(FirebaseAnalytics.Event.ViewItem, AnalyticsLog);
+            var analyticsLog = new Bundle();
+            analyticsLog.PutString("item_id", collection.Id);
+            analyticsLog.PutString("item_name", collection.Name);
+            analyticsLog.PutString("item_category", "Radiator Collection");
+            FirebaseAnalytics.LogEvent(FirebaseAnalytics.Event.ViewItem, analyticsLog);
         }
 
         public override void LogRadiatorModelSelected(RadiatorModelBasics model)
@@ -101,7 +101,7 @@ namespace IxdeNor.Droid.Dependencies
             analyticsLog.PutString("item_category", "Radiator Model");
             // Favourite changes are custom events, separate for adding and removing, with the same
             // parameters as a model view.
-            FirebaseAnalytics.LogEvent("add_to_favorites", analyticsLog);
+            FirebaseAnalytics.LogEvent(AddToFavorites, analyticsLog);
         }
 
         public override void LogRadiatorModelFavoriteRemoved(RadiatorModelBasics model)
@@ -110,24 +110,24 @@ namespace IxdeNor.Droid.Dependencies
             analyticsLog.PutString("item_id", model.Id);
             analyticsLog.PutString("item_name", model.Name);
             analyticsLog.PutString("item_category", "Radiator Model");
-            FirebaseAnalytics.LogEvent("remove_from_favorites", analyticsLog);
+            FirebaseAnalytics.LogEvent(RemoveFromFavorites, analyticsLog);
         }
 
         public override void LogContact(string contactType)
         {
             var analyticsLog = new Bundle();
-            analyticsLog.PutString("contact_type", contactType);
-            FirebaseAnalytics.LogEvent("contact", analyticsLog);
+            analyticsLog.PutString(ContactType, contactType);
+            FirebaseAnalytics.LogEvent(Contact, analyticsLog);
         }
 
         public override void LogExternalContentOpened(string contentType, string contentId)
         {
             var analyticsLog = new Bundle();
-            analyticsLog.PutString("content_id", contentId);
+            analyticsLog.PutString(ContentId, contentId);
             analyticsLog.PutString("content_type", contentType);
             // External content gives its own type and id, so content_id here is not limited to
             // catalogue items.
-            FirebaseAnalytics.LogEvent("open_external_content", analyticsLog);
+            FirebaseAnalytics.LogEvent(OpenExternalContent, analyticsLog);
         }
 
         public override void LogOpenArApp(string arModelId, bool arAppIsInstalled)
@@ -135,8 +135,8 @@ namespace IxdeNor.Droid.Dependencies
             var analyticsLog = new Bundle();
             analyticsLog.PutString("item_id", arModelId);
             // Installed state is sent as the text "yes" or "no" instead of a boolean.
-            analyticsLog.PutString("ar_app_is_installed", arAppIsInstalled ? "yes" : "no");
-            FirebaseAnalytics.LogEvent("open_ar_app", analyticsLog);
+            analyticsLog.PutString(ArAppIsInstalled, arAppIsInstalled ? "yes" : "no");
+            FirebaseAnalytics.LogEvent(OpenArApp, analyticsLog);
         }
     }
 }

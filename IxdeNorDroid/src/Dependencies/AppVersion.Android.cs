@@ -20,19 +20,17 @@ namespace IxdeNor.Droid.Dependencies
 
                 // A version without a dash counts as a production build.
                 if (splits.Length < 2) {
-                    return "PROD";
+                    return Stages.PROD;
                 }
 
-                var stage = splits[1];
-
                 // Stage matching ignores case; any unknown stage is reported as PROD.
-                return stage.ToUpper() switch
+                return splits[1].ToUpper() switch
                 {
-                    "DEBUG" => "DEBUG",
-                    "DEV" => "DEV",
-                    "ALPHA" => "ALPHA",
-                    "BETA" => "BETA",
-                    _ => "PROD",
+                    Stages.DEBUG => Stages.DEBUG,
+                    Stages.DEV => Stages.DEV,
+                    Stages.ALPHA => Stages.ALPHA,
+                    Stages.BETA => Stages.BETA,
+                    _ => Stages.PROD,
                 };
             }
         }

@@ -29,9 +29,9 @@ namespace IxdeNor.Droid.Dependencies
                     // scheme; lookup failures count as not installed.
                     var appIntent = new Intent(Intent.ActionView, Uri.Parse($"{CustomScheme}://"));
 
-                    var queryIntentActivities = appIntent.ResolveActivity(Application.Context.ApplicationContext.PackageManager);
+                    var resolvedActivity = appIntent.ResolveActivity(Application.Context.ApplicationContext.PackageManager);
 
-                    return queryIntentActivities != null;
+                    return resolvedActivity != null;
                 }
                 catch (Exception ex)
                 {

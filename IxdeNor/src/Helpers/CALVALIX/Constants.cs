@@ -37,7 +37,7 @@ namespace IxdeNor.Helpers.CALVALIX {
         public static readonly string GetConfigurationWithCode = "configurations/by-code";
         public static readonly string PostConfigurationDuplicate = "configurations/duplicate";
         public static readonly string LocationPostPath = "configurations/{0}/location";
-        public static readonly string BuildingPostLocation = "configurations/{0}/building";
+        public static readonly string BuildingPostPath = "configurations/{0}/building";
         public static readonly string Share = "configurations/{0}/share";
         public static readonly string GetCollectionsPath = "configurations/{0}/collections";
         // {1}: collection id.

@@ -373,7 +373,7 @@ namespace IxdeNor.Services.CALVALIX
                 // GetInt gives the stored configuration id. If no project exists yet, the request
                 // goes to whatever id is returned.
                 int configId = Settings.GetInt(Constants.Key_ConfigurationId);
-                string tempURL = string.Format(Constants.BuildingPostLocation, configId.ToString()) + "?token=" + token;
+                string tempURL = string.Format(Constants.BuildingPostPath, configId.ToString()) + "?token=" + token;
 
                 var values = new[]
                 {

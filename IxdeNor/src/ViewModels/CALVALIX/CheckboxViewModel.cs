@@ -21,7 +21,7 @@ namespace IxdeNor.ViewModels.CALVALIX
         /// <summary>
         /// Never read in this class.
         /// </summary>
-        int indexToSetAfterBinded = -1;
+        int indexToSetAfterBound = -1;
         bool optionWithEntriesHasBeenSelected = false;
         int selectedIndex = -1;
         public List<CheckboxCellViewModel> CheckBoxCellViewModels = new List<CheckboxCellViewModel>();

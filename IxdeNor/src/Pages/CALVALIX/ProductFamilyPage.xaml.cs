@@ -101,8 +101,8 @@ namespace IxdeNor.Pages.CALVALIX
                 else
                 {
                     // Shown when the list is null or empty, in place of the grid.
-                    Label noResultsText = new Label { Margin = new Thickness(14, 8, 14, 8), FontFamily = (Device.RuntimePlatform == Device.Android) ? Constants.RegularFontAndroid : Constants.RegularFontiOS, FontSize = 16, TextColor = Color.Black, Text = IxdeNor.Resources.CALVALIX.CALVALIXResources.NoResultsText, HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center };
-                    CellsLayout.Children.Add(noResultsText);
+                    Label noResultsLabel = new Label { Margin = new Thickness(14, 8, 14, 8), FontFamily = (Device.RuntimePlatform == Device.Android) ? Constants.RegularFontAndroid : Constants.RegularFontiOS, FontSize = 16, TextColor = Color.Black, Text = IxdeNor.Resources.CALVALIX.CALVALIXResources.NoResultsText, HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center };
+                    CellsLayout.Children.Add(noResultsLabel);
                 }
             }
         }
